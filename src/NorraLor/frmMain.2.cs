@@ -10,7 +10,7 @@ using System.Data;
 using FenbeLia.SynoDor;
 using FenbeLia.NtDataBase;
 using FenbeLia.RenbeNex;
-using FenbeLia.RenbeNex.NtXML;
+using static FenbeLia.RenbeNex.NtXML;
 using System.Data.SQLite;
 
 namespace FenbeLia.NorraLor

@@ -89,7 +89,7 @@ namespace FenbeLia.NtDataBase
             {
                 // A file that exists but is not a database is expected when the user picks the
                 // wrong file. It is not logged and only clears the status.
-                if (ex.ErrorCode != SQLiteErrorCode.NotADb)
+                if (ex.ResultCode != SQLiteErrorCode.NotADb)
                 {
                     NtLog.WriteErrLog(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType.Name, System.Reflection.MethodBase.GetCurrentMethod().Name,ex);
                 }
@@ -503,7 +503,7 @@ namespace FenbeLia.NtDataBase
             catch (SQLiteException ex)
             {
                 blnRetData = true;
-                SQLiteErrorCode intErrCde = ex.ErrorCode;
+                SQLiteErrorCode intErrCde = ex.ResultCode;
                 // A constraint violation still returns true but is not logged, because it is
                 // treated as a user input error.
                 if (intErrCde != SQLiteErrorCode.Constraint)
