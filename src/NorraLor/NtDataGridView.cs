@@ -52,17 +52,33 @@ namespace FenbeLia.NorraLor
                 return false;
             }
             int intRow = CurrentCell.RowIndex;
-            DataGridViewColumn col = Columns.GetNextColumn(Columns[CurrentCell.ColumnIndex], DataGridViewElementStates.Visible, DataGridViewElementStates.None);
-            if (col == null && intRow + 1 < RowCount)
+            int intCol = GetVisibleColumnIndex(CurrentCell.ColumnIndex + 1);
+            if (intCol < 0 && intRow + 1 < RowCount)
             {
                 intRow++;
-                col = Columns.GetFirstColumn(DataGridViewElementStates.Visible);
+                intCol = GetVisibleColumnIndex(0);
             }
-            if (col != null)
+            if (intCol >= 0)
             {
-                CurrentCell = this[col.Index, intRow];
+                CurrentCell = this[intCol, intRow];
             }
             return true;
+        }
+
+        /// <summary>
+        /// 指定した列から右で最初の表示列を返す(無ければ-1)
+        /// (MonoのColumns.GetNextColumnは見つけられないため自前で探す)
+        /// </summary>
+        private int GetVisibleColumnIndex(int intStart)
+        {
+            for (int i = intStart; i < ColumnCount; i++)
+            {
+                if (Columns[i].Visible)
+                {
+                    return i;
+                }
+            }
+            return -1;
         }
     }
 }

@@ -33,5 +33,18 @@ namespace FenbeLia.NorraLor
         {
             this.pstrDBFilePash = pstrDBFilePash;
         }
+
+        /// <summary>
+        /// 左右にドッキングしている時、高さはドッキングに任せて、Sizeの指定からは幅だけを使う
+        /// (Monoではクエリ入力のResizeでSizeを設定するとレイアウトと交互にサイズ変更が続くため)
+        /// </summary>
+        protected override void SetBoundsCore(int x, int y, int width, int height, BoundsSpecified specified)
+        {
+            if ((Dock == DockStyle.Left || Dock == DockStyle.Right) && (specified & BoundsSpecified.Height) != 0)
+            {
+                height = this.Height;
+            }
+            base.SetBoundsCore(x, y, width, height, specified);
+        }
     }
 }

@@ -15,7 +15,7 @@ namespace FenbeLia.NorraLor
         public frmVersionInfo()
         {
             Label lblVersion = new Label();
-            lblVersion.Text = Application.ProductName + "  " + SystemValue.APP_VERSION;
+            lblVersion.Text = typeof(frmVersionInfo).Assembly.GetName().Name + "  " + SystemValue.APP_VERSION;
             lblVersion.Location = new Point(12, 20);
             lblVersion.AutoSize = true;
 

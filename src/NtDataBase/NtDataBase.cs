@@ -82,6 +82,12 @@ namespace FenbeLia.NtDataBase
                     // The path is concatenated into the connection string as is.
                     conSql = new SQLiteConnection("Data Source=" + DBFilePath);
                     conSql.Open();
+                    // This provider's Open does not read the file, so the header is read here and a
+                    // file that is not a database fails with NotADb as it did on Open before.
+                    using (SQLiteCommand cmdCheck = new SQLiteCommand("SELECT COUNT(*) FROM sqlite_master", conSql))
+                    {
+                        cmdCheck.ExecuteScalar();
+                    }
                     blnConnectStatus = true;
                 }
             }

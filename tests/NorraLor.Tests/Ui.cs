@@ -142,7 +142,8 @@ namespace NorraLor.Tests
                 object dialog = f.GetType().GetField("owner", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(f);
                 Type t = typeof(FileDialog);
                 ((ComboBox)t.GetField("fileNameComboBox", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dialog)).Text = path;
-                t.GetMethod("OnClickOpenSaveButton", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(dialog, new object[] { null, EventArgs.Empty });
+                // Later: an overwrite question would otherwise block this answer.
+                Later(() => t.GetMethod("OnClickOpenSaveButton", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(dialog, new object[] { null, EventArgs.Empty }));
             };
         }
 
@@ -152,9 +153,23 @@ namespace NorraLor.Tests
             return f => act((T)f);
         }
 
+        public static T Get<T>(Form f, string field)
+        {
+            return (T)f.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(f);
+        }
+
         public static void Set(Form f, string control, string text)
         {
-            ((Control)f.GetType().GetField(control, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(f)).Text = text;
+            Get<Control>(f, control).Text = text;
+        }
+
+        /// <summary>Runs an action from the message loop, after the current answer has returned.</summary>
+        public static void Later(Action act)
+        {
+            Timer once = new Timer();
+            once.Interval = 10;
+            once.Tick += delegate { once.Stop(); once.Dispose(); act(); };
+            once.Start();
         }
 
         public static void Press(Form f, string handler)
