@@ -1,3 +1,5 @@
+using System;
+using System.ComponentModel;
 using System.Data;
 using System.Windows.Forms;
 
@@ -16,6 +18,242 @@ namespace FenbeLia.NorraLor
         public bool blnIsNew;
         /// <summary>Enterキーで右のセルへ移動するか</summary>
         public bool blnEnterRightMove;
+
+        // Monoでは列の追加やバインドの前にAllCellsにすると例外になるため、値を預かり、
+        // バインドの後でDataGridViewに設定する
+        private DataGridViewAutoSizeColumnsMode autoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.None;
+        // MonoはBindingContextChangedを列の作成前に発生させるため、列ができてから通知する
+        private EventHandler bindingContextChanged;
+
+        /// <summary>列幅の自動調整モード(バインドの後で反映する)</summary>
+        public new DataGridViewAutoSizeColumnsMode AutoSizeColumnsMode
+        {
+            get { return autoSizeColumnsMode; }
+            set
+            {
+                autoSizeColumnsMode = value;
+                if (IsHandleCreated)
+                {
+                    base.AutoSizeColumnsMode = value;
+                }
+            }
+        }
+
+        /// <summary>データソース(再バインドの間は列幅の自動調整を止める)</summary>
+        public new object DataSource
+        {
+            get { return base.DataSource; }
+            set
+            {
+                base.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.None;
+                intPendingRow = -1;
+                base.DataSource = value;
+                if (IsHandleCreated)
+                {
+                    AfterBinding();
+                }
+            }
+        }
+
+        /// <summary>列の作成後に通知されるBindingContextChanged</summary>
+        public new event EventHandler BindingContextChanged
+        {
+            add { bindingContextChanged += value; }
+            remove { bindingContextChanged -= value; }
+        }
+
+        /// <summary>
+        /// ハンドル作成時(Monoはここで列を作ってバインドする)
+        /// </summary>
+        protected override void OnHandleCreated(EventArgs e)
+        {
+            base.OnHandleCreated(e);
+            AfterBinding();
+        }
+
+        /// <summary>
+        /// バインドの後処理：バイナリ列の追加、列幅の自動調整、BindingContextChangedの通知
+        /// </summary>
+        private void AfterBinding()
+        {
+            // Monoの列の自動生成はbyte[]の列を作らないため、画像列として追加する
+            CurrencyManager cm = (AutoGenerateColumns && base.DataSource != null) ? BindingContext[base.DataSource, DataMember] as CurrencyManager : null;
+            if (cm != null)
+            {
+                PropertyDescriptorCollection props = cm.GetItemProperties();
+                for (int i = 0; i < props.Count; i++)
+                {
+                    if (props[i].PropertyType == typeof(byte[]) && !Columns.Contains(props[i].Name))
+                    {
+                        DataGridViewImageColumn col = new DataGridViewImageColumn();
+                        col.Name = props[i].Name;
+                        col.HeaderText = props[i].Name;
+                        col.DataPropertyName = props[i].Name;
+                        col.ValueType = typeof(byte[]);
+                        Columns.Insert(Math.Min(i, Columns.Count), col);
+                    }
+                }
+            }
+            base.AutoSizeColumnsMode = autoSizeColumnsMode;
+            if (bindingContextChanged != null)
+            {
+                bindingContextChanged(this, EventArgs.Empty);
+            }
+        }
+
+        // 行を離れる時の確定中か、新規行の追加中か(その間のMono内部のカレントセルの変更では確定しない)
+        private bool blnRowChanging;
+        private bool blnAddingRow;
+        // 入力中の新規行(確定前)の位置(無ければ-1)と、値が入力されたか
+        private int intPendingRow = -1;
+        private bool blnPendingDirty;
+
+        /// <summary>
+        /// 新規行に入った時：確定前の行をデータの最後に追加し、新規行(最下行)はその下に残す
+        /// (Monoの新規行の処理は、確定前の行を二重に追加したり取り消したりするため)
+        /// </summary>
+        protected override void OnUserAddedRow(DataGridViewRowEventArgs e)
+        {
+            CurrencyManager cm = (base.DataSource == null) ? null : (CurrencyManager)BindingContext[base.DataSource, DataMember];
+            if (cm == null || blnAddingRow)
+            {
+                if (cm == null)
+                {
+                    base.OnUserAddedRow(e);
+                }
+                return;
+            }
+            blnAddingRow = true;
+            try
+            {
+                int intCol = CurrentCell.ColumnIndex;
+                int intRow = cm.Count;
+                AllowUserToAddRows = false;
+                cm.AddNew();
+                AllowUserToAddRows = true;
+                intPendingRow = intRow;
+                blnPendingDirty = false;
+                base.SetCurrentCellAddressCore(intCol, intRow, true, false, false);
+            }
+            finally
+            {
+                blnAddingRow = false;
+            }
+        }
+
+        /// <summary>
+        /// 新規行に値が入力されたことを記録する
+        /// </summary>
+        protected override void OnCellValueChanged(DataGridViewCellEventArgs e)
+        {
+            if (e.RowIndex == intPendingRow)
+            {
+                blnPendingDirty = true;
+            }
+            base.OnCellValueChanged(e);
+        }
+
+        /// <summary>
+        /// カレントセルの変更：行が変わる時は、行の編集を確定してRowValidating/RowValidatedを発生させる
+        /// (Monoは行を離れる時にこれらを発生させないため)。値の無い新規行は取り消す。
+        /// </summary>
+        protected override bool SetCurrentCellAddressCore(int columnIndex, int rowIndex, bool setAnchorCellAddress, bool validateCurrentCell, bool throughMouseClick)
+        {
+            if (blnRowChanging || blnAddingRow || CurrentCell == null || rowIndex < 0 || rowIndex == CurrentCell.RowIndex || base.DataSource == null)
+            {
+                return base.SetCurrentCellAddressCore(columnIndex, rowIndex, setAnchorCellAddress, validateCurrentCell, throughMouseClick);
+            }
+            blnRowChanging = true;
+            try
+            {
+                DataGridViewCell cell = CurrentCell;
+                int intRow = cell.RowIndex;
+                CurrencyManager cm = (CurrencyManager)BindingContext[base.DataSource, DataMember];
+                if (!EndEdit())
+                {
+                    return false;
+                }
+                if (intRow == intPendingRow && !blnPendingDirty)
+                {
+                    intPendingRow = -1;
+                    blnAddingRow = true;
+                    cm.CancelCurrentEdit();
+                    blnAddingRow = false;
+                    rowIndex = (rowIndex > intRow) ? rowIndex - 1 : rowIndex;
+                    bool blnRet = base.SetCurrentCellAddressCore(columnIndex, rowIndex, setAnchorCellAddress, validateCurrentCell, throughMouseClick);
+                    if (rowIndex == NewRowIndex && intPendingRow < 0)
+                    {
+                        OnUserAddedRow(new DataGridViewRowEventArgs(Rows[rowIndex]));
+                    }
+                    return blnRet;
+                }
+                try
+                {
+                    cm.EndCurrentEdit();
+                }
+                catch (Exception ex)
+                {
+                    // 制約違反などは行のエラーとして扱い、行に留まる
+                    OnDataError(false, new DataGridViewDataErrorEventArgs(ex, cell.ColumnIndex, intRow, DataGridViewDataErrorContexts.Commit));
+                    return false;
+                }
+                if (intRow == intPendingRow)
+                {
+                    // Monoは確定した新規行をもう一度追加するため、行を作り直す
+                    intPendingRow = -1;
+                    cm.Refresh();
+                }
+                DataGridViewCellCancelEventArgs args = new DataGridViewCellCancelEventArgs(cell.ColumnIndex, intRow);
+                OnRowValidating(args);
+                if (args.Cancel)
+                {
+                    return false;
+                }
+                OnRowValidated(new DataGridViewCellEventArgs(cell.ColumnIndex, intRow));
+                return base.SetCurrentCellAddressCore(columnIndex, rowIndex, setAnchorCellAddress, validateCurrentCell, throughMouseClick);
+            }
+            finally
+            {
+                blnRowChanging = false;
+            }
+        }
+
+        /// <summary>
+        /// Deleteキー：選択行ごとにUserDeletingRow(取消可)、削除、UserDeletedRowの順に処理する
+        /// (MonoはDeleteキーでこれらのイベントを発生させないため)
+        /// </summary>
+        private bool DeleteSelectedRows()
+        {
+            if (!AllowUserToDeleteRows || ReadOnly || SelectedRows.Count == 0)
+            {
+                return false;
+            }
+            DataGridViewRow[] rows = new DataGridViewRow[SelectedRows.Count];
+            SelectedRows.CopyTo(rows, 0);
+            foreach (DataGridViewRow row in rows)
+            {
+                if (row.Index < 0 || row.IsNewRow)
+                {
+                    continue;
+                }
+                DataGridViewRowCancelEventArgs args = new DataGridViewRowCancelEventArgs(row);
+                OnUserDeletingRow(args);
+                if (args.Cancel)
+                {
+                    continue;
+                }
+                if (base.DataSource != null)
+                {
+                    BindingContext[base.DataSource, DataMember].RemoveAt(row.Index);
+                }
+                else
+                {
+                    Rows.RemoveAt(row.Index);
+                }
+                OnUserDeletedRow(new DataGridViewRowEventArgs(row));
+            }
+            return true;
+        }
 
         /// <summary>
         /// 編集中のキー処理
@@ -37,6 +275,10 @@ namespace FenbeLia.NorraLor
             if (e.KeyData == Keys.Enter && blnEnterRightMove)
             {
                 return MoveRight();
+            }
+            if (e.KeyData == Keys.Delete && !IsCurrentCellInEditMode)
+            {
+                return DeleteSelectedRows();
             }
             return base.ProcessDataGridViewKey(e);
         }

@@ -34,6 +34,33 @@ namespace FenbeLia.NorraLor
             this.pstrDBFilePash = pstrDBFilePash;
         }
 
+        /// <summary>ハンドル作成前に設定されたRTF(Monoはハンドル作成時に色を失うため再設定する)</summary>
+        private string strRtfBeforeHandle;
+
+        /// <summary>RTF形式のテキスト</summary>
+        public new string Rtf
+        {
+            get { return base.Rtf; }
+            set
+            {
+                base.Rtf = value;
+                strRtfBeforeHandle = IsHandleCreated ? null : value;
+            }
+        }
+
+        /// <summary>
+        /// ハンドル作成時、その前に設定されたRTF(色付け)を設定し直す
+        /// </summary>
+        protected override void OnHandleCreated(System.EventArgs e)
+        {
+            base.OnHandleCreated(e);
+            if (strRtfBeforeHandle != null)
+            {
+                base.Rtf = strRtfBeforeHandle;
+                strRtfBeforeHandle = null;
+            }
+        }
+
         /// <summary>
         /// 左右にドッキングしている時、高さはドッキングに任せて、Sizeの指定からは幅だけを使う
         /// (Monoではクエリ入力のResizeでSizeを設定するとレイアウトと交互にサイズ変更が続くため)

@@ -754,7 +754,8 @@ namespace FenbeLia.NorraLor
                 #region データにデータを追加
                 StringBuilder sbSQL = new StringBuilder();
                 sbSQL.AppendLine("SELECT");
-                sbSQL.AppendLine(" ROWID AS ROWID,*");
+                // A view has no ROWID since SQLite 3.36, so its ROWID column is left empty.
+                sbSQL.AppendLine(tabInfo.TabKind == TAB_KIND.ビュー情報 ? " NULL AS ROWID,*" : " ROWID AS ROWID,*");
                 sbSQL.AppendLine("FROM " + QuoteName(strTableName));
                 dgvData.dtData = ntTab.ntDataBase.GetDataTable(sbSQL.ToString(), strTableName);
                 dgvData.SQL = sbSQL.ToString();

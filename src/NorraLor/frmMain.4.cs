@@ -782,7 +782,8 @@ namespace FenbeLia.NorraLor
                 SQL.AppendLine(@"WHERE");
                 // Only the result's column names are used. Asking for ROWID 1 keeps the result to
                 // at most one row, and the names are still there when the table is empty.
-                SQL.AppendLine(@"    ROWID = 1");
+                // A view has no ROWID since SQLite 3.36, so a view's one row is asked with LIMIT.
+                SQL.AppendLine(((TAB_INFO)ntTab.Parent.Tag).TabKind == TAB_KIND.ビュー情報 ? "    1 = 1 LIMIT 1" : @"    ROWID = 1");
                 ntDataReader = ntTab.ntDataBase.ExecuteReader(SQL.ToString());
 
                 // All four builders read field names from the same reader, which is disposed only

@@ -300,8 +300,12 @@ namespace FenbeLia.NorraLor
             this.Controls.Add(this.splitContainer1);
             this.Controls.Add(this.statusStrip);
             this.Controls.Add(this.menuStrip1);
+            // 分割位置は各コンテナの大きさを決めてから設定する
+            this.splitContainer1.Size = new Size(800, 554);
             this.splitContainer1.SplitterDistance = 200;
+            this.splitContainer2.Size = new Size(596, 554);
             this.splitContainer2.SplitterDistance = 350;
+            this.splitContainer3.Size = new Size(200, 554);
             this.splitContainer3.SplitterDistance = 200;
             this.Load += new EventHandler(this.frmMain_Load);
             this.FormClosing += new FormClosingEventHandler(this.frmMain_FormClosing);

@@ -24,6 +24,18 @@ namespace FenbeLia.NtDataBase
         private bool blnTransactionStatus;
         private SQLiteConnection conSql;
         private bool _disposed = false;
+        /// <summary>
+        /// Readers handed out on this connection. With this provider a reader that was not read to
+        /// its end keeps its read lock after the connection closes, so CloseDataBaes closes them.
+        /// </summary>
+        private System.Collections.Generic.List<SQLiteDataReader> lstReader = new System.Collections.Generic.List<SQLiteDataReader>();
+
+        /// <summary>リーダーを記録して返す</summary>
+        private SQLiteDataReader Track(SQLiteDataReader rdr)
+        {
+            lstReader.Add(rdr);
+            return rdr;
+        }
 
         /// <summary>データベースコネクション結果</summary>
         public bool ConnectStatus
@@ -167,6 +179,11 @@ namespace FenbeLia.NtDataBase
             {
                 // The status is cleared before closing, so it reads false even if Close throws.
                 blnConnectStatus = false;
+                foreach (SQLiteDataReader rdr in lstReader)
+                {
+                    rdr.Close();
+                }
+                lstReader.Clear();
                 if (conSql != null)
                 {
                     conSql.Close();
@@ -261,7 +278,7 @@ namespace FenbeLia.NtDataBase
                 // keeps the connection busy until it is closed.
                 using (cmdSql = new SQLiteCommand(SQL, conSql))
                 {
-                    return cmdSql.ExecuteReader();
+                    return Track(cmdSql.ExecuteReader());
                 }
             }
             catch (Exception ex)
@@ -290,7 +307,7 @@ namespace FenbeLia.NtDataBase
                     {
                         //コマンド生成の際に、接続情報を渡して
                         //１つのコネクションで複数のデータリーダークラスを使用するとエラーになる
-                        ntReader.SqlReader = cmdSql.ExecuteReader();
+                        ntReader.SqlReader = Track(cmdSql.ExecuteReader());
                         return ntReader;
                     }
                 }
@@ -324,7 +341,7 @@ namespace FenbeLia.NtDataBase
                     {
                         //コマンド生成の際に、接続情報を渡して
                         //１つのコネクションで複数のデータリーダークラスを使用するとエラーになる
-                        ntReader.SqlReader = cmdSql.ExecuteReader();
+                        ntReader.SqlReader = Track(cmdSql.ExecuteReader());
                         return ntReader;
                     }
                 }
@@ -554,7 +571,7 @@ namespace FenbeLia.NtDataBase
                 {
                     using (SQLiteCommand cmdSql = new SQLiteCommand(strSQL.ToString(), conSql))
                     {
-                        ntRs.SqlReader = cmdSql.ExecuteReader();
+                        ntRs.SqlReader = Track(cmdSql.ExecuteReader());
                         // Only HasRows is read, so no rows are fetched.
                         blnRetData = ntRs.HasRows;
                     }
@@ -602,7 +619,7 @@ namespace FenbeLia.NtDataBase
                 {
                     using (SQLiteCommand cmdSql = new SQLiteCommand(strSQL.ToString(), conSql))
                     {
-                        ntRs.SqlReader = cmdSql.ExecuteReader();
+                        ntRs.SqlReader = Track(cmdSql.ExecuteReader());
                         return ntRs;
                     }
                 }
