@@ -65,15 +65,12 @@ namespace DataGridViewAutoFilter
             }
 
             cmsFilter = new ContextMenuStrip();
-            cmsFilter.Items.Add(ALL_ITEM);
+            cmsFilter.Items.Add(ALL_ITEM).Click += delegate { SetFilter(bsData, null); };
             foreach (string strValue in GetDistinctValues(bsData))
             {
-                cmsFilter.Items.Add(strValue);
+                string strFilterValue = strValue;
+                cmsFilter.Items.Add(strValue).Click += delegate { SetFilter(bsData, strFilterValue); };
             }
-            cmsFilter.ItemClicked += delegate (object sender, ToolStripItemClickedEventArgs args)
-            {
-                SetFilter(bsData, (args.ClickedItem.Text == ALL_ITEM) ? null : args.ClickedItem.Text);
-            };
             cmsFilter.Show(this.DataGridView, new Point(rctCell.Left, rctCell.Bottom));
         }
 

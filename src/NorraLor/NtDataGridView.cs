@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Data;
 using System.Windows.Forms;
@@ -52,6 +53,24 @@ namespace FenbeLia.NorraLor
                 {
                     AfterBinding();
                 }
+            }
+        }
+
+        /// <summary>選択行(Monoは選択された新規行を含めないため加える)</summary>
+        public new List<DataGridViewRow> SelectedRows
+        {
+            get
+            {
+                List<DataGridViewRow> rows = new List<DataGridViewRow>();
+                foreach (DataGridViewRow row in base.SelectedRows)
+                {
+                    rows.Add(row);
+                }
+                if (NewRowIndex >= 0 && Rows[NewRowIndex].Selected && !rows.Contains(Rows[NewRowIndex]))
+                {
+                    rows.Add(Rows[NewRowIndex]);
+                }
+                return rows;
             }
         }
 
@@ -228,9 +247,7 @@ namespace FenbeLia.NorraLor
             {
                 return false;
             }
-            DataGridViewRow[] rows = new DataGridViewRow[SelectedRows.Count];
-            SelectedRows.CopyTo(rows, 0);
-            foreach (DataGridViewRow row in rows)
+            foreach (DataGridViewRow row in SelectedRows)
             {
                 if (row.Index < 0 || row.IsNewRow)
                 {

@@ -808,6 +808,9 @@ namespace FenbeLia.NorraLor
                 if (!dgvTableFieldList.blnIsNew)
                 {
                     #region データが既存の場合
+                    // Since SQLite 3.25 a rename also points views at the renamed (backup) table,
+                    // which is dropped below; the legacy rename leaves them on the table name.
+                    subMon.ntDataBase.ExecuteNonQuery("PRAGMA legacy_alter_table = ON");
                     StringBuilder TableRenameSql = new StringBuilder();
                     //テーブルSQL
                     TableRenameSql.AppendLine(" ALTER TABLE ");

@@ -42,6 +42,7 @@ namespace NorraLor.Tests
                 Assert.Equal(new[] { "ROWID", "id", "name", "qty", "pic" }, data.Columns.Cast<DataGridViewColumn>().Select(c => c.Name));
                 Assert.False(data.Columns[0].Visible);
                 Assert.IsType<DataGridViewImageColumn>(data.Columns["pic"]);
+                Assert.IsNotType<DataGridViewAutoFilter.DataGridViewAutoFilterColumnHeaderCell>(data.Columns["name"].HeaderCell);
                 Assert.Equal(4, data.RowCount);
                 Assert.False(data.ReadOnly);
 
@@ -130,6 +131,250 @@ namespace NorraLor.Tests
                 Application.DoEvents();
                 Assert.Equal(0L, Db.Scalar(db, "SELECT COUNT(*) FROM item WHERE name = 'banana'"));
                 Assert.Equal("banana", Db.Scalar(db, "SELECT msg FROM log"));
+            }
+        }
+    
+        [Fact]
+        public void ABinaryCellLoadsAFileAndSavesItsDataToAFile()
+        {
+            using (MainHost host = new MainHost())
+            {
+                string db = Db.Create(host.Dir, "a.db", Db.Sample);
+                host.Register(db, "a");
+                NtDataGridView grid = DataGrid(host.OpenTable("item"));
+                string input = host.PathOf("in.bin");
+                File.WriteAllBytes(input, new byte[] { 9, 8, 7, 6 });
+                string output = host.PathOf("out.bin");
+
+                // Row 1 (banana) has no data: load a file into it.
+                grid.CurrentCell = grid[4, 1];
+                Ui.WithDialogs(() => host.Call("dgvData_CellDoubleClick", grid, new DataGridViewCellEventArgs(4, 1)),
+                    Ui.Own<frmBinaryIO>(f =>
+                    {
+                        Assert.False(Ui.Get<Button>(f, "btnSave").Enabled);
+                        Ui.Later(() => Ui.Press(f, "btnLoad_Click"));
+                    }),
+                    f => { Ui.File(input)(f); Ui.Later(() => Ui.Press(Application.OpenForms.OfType<frmBinaryIO>().First(), "btnOK_Click")); });
+                Leave(grid, 0);
+                Assert.Equal(new byte[] { 9, 8, 7, 6 }, Db.Scalar(db, "SELECT pic FROM item WHERE name = 'banana'"));
+
+                // Row 0 (apple) holds 0x0102: save it to a file.
+                grid.CurrentCell = grid[4, 0];
+                Ui.WithDialogs(() => host.Call("dgvData_CellDoubleClick", grid, new DataGridViewCellEventArgs(4, 0)),
+                    Ui.Own<frmBinaryIO>(f => Ui.Later(() => Ui.Press(f, "btnSave_Click"))),
+                    f => { Ui.File(output)(f); Ui.Later(() => Ui.Cancel(Application.OpenForms.OfType<frmBinaryIO>().First())); });
+                Assert.Equal(new byte[] { 1, 2 }, File.ReadAllBytes(output));
+            }
+        }
+    
+        /// <summary>The field page's grid, and a press of one of its buttons.</summary>
+        internal static NtDataGridView Fields(NtTabControl tab, int page)
+        {
+            NtDataGridView grid = Page<NtDataGridView>(tab, page);
+            grid.Refresh();
+            return grid;
+        }
+
+        internal static System.Collections.Generic.List<string> Press(MainHost host, NtTabControl tab, int page, string handler, params Action<Form>[] answers)
+        {
+            Button button = Ui.All(tab.TabPages[page]).OfType<Button>().First(b => b.Text == (handler == "btnAction_Click" ? "反映(&S)" : b.Text) && (handler == "btnAction_Click" || b.Text != "反映(&S)"));
+            return Ui.WithDialogs(() => host.Call(handler, button, EventArgs.Empty), answers);
+        }
+
+        [Fact]
+        public void AStructureChangeRenamesAndAddsFieldsKeepingRowsIndexTriggerAndView()
+        {
+            using (MainHost host = new MainHost())
+            {
+                string db = Db.Create(host.Dir, "a.db", Db.Sample);
+                host.Register(db, "a");
+                NtTabControl tab = host.OpenTable("item");
+                NtDataGridView fields = Fields(tab, 1);
+                Assert.Equal(new[] { "id:AUTOINCREMENT", "name:TEXT", "qty:INTEGER", "pic:BLOB" },
+                    Enumerable.Range(0, 4).Select(i => fields[0, i].Value + ":" + fields[1, i].Value));
+
+                Type(fields, 0, 2, "amount");
+                Type(fields, 0, 4, "note");
+                fields[1, 4].Value = "TEXT";
+                Leave(fields, 0);
+                Press(host, tab, 1, "btnAction_Click", Ui.Yes);
+
+                Assert.Equal("id,name,amount,pic,note", string.Join(",", Db.Scalar(db, "SELECT group_concat(name) FROM pragma_table_info('item')")));
+                Assert.Equal(11L, Db.Scalar(db, "SELECT SUM(amount) FROM item"));
+                Assert.Equal(1L, Db.Scalar(db, "SELECT COUNT(*) FROM sqlite_master WHERE name = 'ix_item_name' AND tbl_name = 'item'"));
+                Assert.Equal(1L, Db.Scalar(db, "SELECT COUNT(*) FROM sqlite_master WHERE name = 'tr_item' AND tbl_name = 'item'"));
+                Assert.Equal(3L, Db.Scalar(db, "SELECT COUNT(*) FROM v_item"));
+                Assert.Equal(3L, Db.Scalar(db, "SELECT COUNT(*) FROM sqlite_master WHERE type = 'table'"));
+            }
+        }
+    
+        [Fact]
+        public void EachStructureCheckRefusesWithItsOwnMessage()
+        {
+            using (MainHost host = new MainHost())
+            {
+                string db = Db.Create(host.Dir, "a.db", Db.Sample);
+                host.Register(db, "a");
+                NtTabControl tab = host.OpenTable("item");
+                NtDataGridView fields = Fields(tab, 1);
+                DataTable table = (DataTable)fields.DataSource;
+                TextBox name = Page<TextBox>(tab, 1);
+                Func<string> press = () => Press(host, tab, 1, "btnAction_Click", Ui.Ok)[0];
+
+                name.Text = " ";
+                Assert.Equal("テーブル名が入力されていません。", press());
+                name.Text = "log";
+                Assert.Equal("テーブル名が重複しています。", press());
+                name.Text = "item";
+                table.Rows[1][0] = "";
+                Assert.Equal("フィールド項目は必須入力です。", press());
+                table.Rows[1][0] = "qty";
+                Assert.Equal("フィールド名が重複しています。", press());
+                table.Rows[1][0] = "name";
+                table.Rows[1][2] = "x";
+                Assert.Equal("サイズの入力が不正です。", press());
+                table.Rows[1][2] = "";
+                table.Rows[2][1] = "AUTOINCREMENT";
+                Assert.Equal("AUTOINCREMENT型は１テーブルに複数設定できません。", press());
+                Assert.Equal("id,name,qty,pic", string.Join(",", Db.Scalar(db, "SELECT group_concat(name) FROM pragma_table_info('item')")));
+
+                host.Click("mnulvwTableNameAddTable_Click");
+                NtTabControl fresh = (NtTabControl)host.TabMain.SelectedTab.Controls[0];
+                Page<TextBox>(fresh, 0).Text = "t2";
+                Assert.Equal("フィールドが登録されていません。", Press(host, fresh, 0, "btnAction_Click", Ui.Ok)[0]);
+            }
+        }
+
+        [Fact]
+        public void AFailedCopyOffersToKeepTheBackupTable()
+        {
+            using (MainHost host = new MainHost())
+            {
+                string db = Db.Create(host.Dir, "a.db", Db.Sample);
+                host.Register(db, "a");
+                NtTabControl tab = host.OpenTable("log");
+                Db.Scalar(db, "INSERT INTO log VALUES ('x'), ('x')");
+                DataTable table = (DataTable)Fields(tab, 1).DataSource;
+                // A key over duplicate values: the copy fails on the unique constraint.
+                table.Rows[0][5] = true;
+                System.Collections.Generic.List<string> seen = Press(host, tab, 1, "btnAction_Click", Ui.Yes, Ui.Yes);
+                Assert.StartsWith("データの移行でエラーが有りました。", seen[1]);
+                Assert.Equal(0L, Db.Scalar(db, "SELECT COUNT(*) FROM log"));
+                Assert.Equal(1L, Db.Scalar(db, "SELECT COUNT(*) FROM sqlite_master WHERE name LIKE 'log!_2%' ESCAPE '!'"));
+            }
+        }
+    
+        [Fact]
+        public void ANewTableIsCreatedFromItsFieldsAndListed()
+        {
+            using (MainHost host = new MainHost())
+            {
+                string db = Db.Create(host.Dir, "a.db", Db.Sample);
+                host.Register(db, "a");
+                host.Click("mnulvwTableNameAddTable_Click");
+                Assert.Equal("a:新しいテーブル", host.TabMain.SelectedTab.Text);
+                NtTabControl tab = (NtTabControl)host.TabMain.SelectedTab.Controls[0];
+                NtDataGridView fields = Fields(tab, 0);
+                Page<TextBox>(tab, 0).Text = "t2";
+                Type(fields, 0, 0, "k");
+                fields[1, 0].Value = "INTEGER";
+                fields[5, 0].Value = true;
+                Type(fields, 0, 1, "v");
+                fields[1, 1].Value = "VARCHAR";
+                Type(fields, 2, 1, "20");
+                Leave(fields, 0);
+                Press(host, tab, 0, "btnAction_Click", Ui.Yes);
+
+                Assert.Equal("k:INTEGER:1,v:VARCHAR(20):0", Db.Scalar(db, "SELECT group_concat(name || ':' || type || ':' || pk) FROM pragma_table_info('t2')"));
+                Assert.Contains("t2", host.TableList.Items.Cast<ListViewItem>().Select(i => i.Text));
+                Assert.Equal("a:t2", host.TabMain.SelectedTab.Text);
+            }
+        }
+
+        [Fact]
+        public void DroppingATableOrViewAsksThenRefreshesTheListAndSelectsANeighbour()
+        {
+            using (MainHost host = new MainHost())
+            {
+                string db = Db.Create(host.Dir, "a.db", Db.Sample);
+                host.Register(db, "a");
+                host.TableList.Items[1].Selected = true;
+                Ui.WithDialogs(() => host.Click("mnulvwTableNameDelTable_Click"), Ui.No);
+                Assert.Equal(4, host.TableList.Items.Count);
+
+                Ui.WithDialogs(() => host.Click("mnulvwTableNameDelTable_Click"), Ui.Yes);
+                Assert.Equal(new[] { "item", "sqlite_sequence", "v_item" }, host.TableList.Items.Cast<ListViewItem>().Select(i => i.Text));
+                Assert.True(host.TableList.Items[0].Selected);
+
+                host.TableList.Items[2].Selected = true;
+                Ui.WithDialogs(() => host.Click("mnulvwTableNameDelTable_Click"), Ui.Yes);
+                Assert.Equal(0L, Db.Scalar(db, "SELECT COUNT(*) FROM sqlite_master WHERE name IN ('log', 'v_item')"));
+                Assert.True(host.TableList.Items[1].Selected);
+            }
+        }
+    
+        [Fact]
+        public void FieldRulesCheckSizesNamesAutoIncrementsAndInitialValues()
+        {
+            using (MainHost host = new MainHost())
+            {
+                host.Register(Db.Create(host.Dir, "a.db", Db.Sample), "a");
+                NtDataGridView fields = Fields(host.OpenTable("item"), 1);
+                DataTable table = (DataTable)fields.DataSource;
+
+                Func<string, bool> size = v => { table.Rows[1][2] = v; return (bool)host.Call("chkSizeInput", fields); };
+                Assert.True(size("10"));
+                Assert.True(size("10,2"));
+                Assert.True(size("10,0"));
+                Assert.True(size(" "));
+                Assert.False(size("x"));
+                Assert.False(size("0x1"));
+                Assert.False(size("1,2,3"));
+                Assert.False(size("10,"));
+                table.Rows[1][2] = "";
+
+                Assert.True((bool)host.Call("chkFldNameInput", fields));
+                table.Rows[3][0] = "qty";
+                Assert.False((bool)host.Call("chkFldNameInput", fields));
+                table.Rows[3].Delete();
+                Assert.True((bool)host.Call("chkFldNameInput", fields));
+
+                Assert.Equal(1, (int)host.Call("chkAutoIncrementInput", fields));
+                table.Rows[2][1] = "AUTOINCREMENT";
+                Assert.Equal(2, (int)host.Call("chkAutoIncrementInput", fields));
+
+                Assert.Equal("0", host.Call("GetTypeInitValue", "integer"));
+                Assert.Equal("0", host.Call("GetTypeInitValue", "Bool"));
+                Assert.Equal("''", host.Call("GetTypeInitValue", "NVARCHAR"));
+                Assert.Equal(DateTime.MinValue.ToString("yyyy/MM/dd"), host.Call("GetTypeInitValue", "TIMESTAMP"));
+                Guid guid;
+                Assert.True(Guid.TryParse((string)host.Call("GetTypeInitValue", "guid"), out guid));
+                Assert.Equal("", host.Call("GetTypeInitValue", "NOSUCHTYPE"));
+            }
+        }
+
+        [Fact]
+        public void PastedLinesFillTheSelectedRowsThenNewRowsAndReachTheFile()
+        {
+            using (MainHost host = new MainHost())
+            {
+                string db = Db.Create(host.Dir, "a.db", Db.Sample);
+                host.Register(db, "a");
+                NtDataGridView grid = DataGrid(host.OpenTable("item"));
+                grid.ClearSelection();
+                // The new row is selected too: lines beyond the selected rows become new rows.
+                grid.Rows[3].Selected = true;
+                grid.Rows[1].Selected = true;
+                Clipboard.SetText("2\tfig\t4\r\n\r\n20\tkiwi\t6\r\n21\tlime\t8\r\n");
+                host.Call("dgvData_KeyDown", grid, new KeyEventArgs(Keys.Control | Keys.V));
+
+                Assert.Equal(new[] { "apple", "fig", "apple", "kiwi", "lime" }, grid.dtData.Rows.Cast<DataRow>().Select(r => (string)r["name"]));
+                Assert.Equal(new[] { 4L, 5L }, new[] { (long)grid.dtData.Rows[3]["ROWID"], (long)grid.dtData.Rows[4]["ROWID"] });
+                Assert.Equal(8L, grid.dtData.Rows[4]["qty"]);
+                // Leaving a changed row writes every change of the grid.
+                Leave(grid, 1);
+                Leave(grid, 0);
+                Assert.Equal("apple,fig,apple,kiwi,lime", Db.Scalar(db, "SELECT group_concat(name) FROM (SELECT name FROM item ORDER BY ROWID)"));
             }
         }
     }
