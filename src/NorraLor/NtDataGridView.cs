@@ -161,6 +161,33 @@ namespace FenbeLia.NorraLor
         }
 
         /// <summary>
+        /// 画像列の値(byte[]やDBNull)を絵にしない(CellFormattingで絵が設定されない時、Monoは値を画像に変換しようとして失敗する)
+        /// </summary>
+        protected override void OnCellFormatting(DataGridViewCellFormattingEventArgs e)
+        {
+            base.OnCellFormatting(e);
+            if (!e.FormattingApplied && !(e.Value is System.Drawing.Image) && e.ColumnIndex >= 0 && Columns[e.ColumnIndex] is DataGridViewImageColumn)
+            {
+                e.Value = null;
+                e.FormattingApplied = true;
+            }
+        }
+
+        /// <summary>
+        /// 列のCellTemplateのスタイルを列の既定のスタイルに移す
+        /// (MonoはCellTemplateのスタイルを全セルで共有するため、1セルの色が列全体に付く)
+        /// </summary>
+        protected override void OnColumnAdded(DataGridViewColumnEventArgs e)
+        {
+            if (e.Column.CellTemplate != null && e.Column.CellTemplate.HasStyle)
+            {
+                e.Column.DefaultCellStyle.ApplyStyle(e.Column.CellTemplate.Style);
+                e.Column.CellTemplate.Style = null;
+            }
+            base.OnColumnAdded(e);
+        }
+
+        /// <summary>
         /// 新規行に値が入力されたことを記録する
         /// </summary>
         protected override void OnCellValueChanged(DataGridViewCellEventArgs e)

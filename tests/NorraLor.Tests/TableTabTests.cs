@@ -55,6 +55,16 @@ namespace NorraLor.Tests
                 Assert.Equal(new[] { "SELECT", "INSERT", "UPDATE", "DELETE" }, templates.TabPages.Cast<TabPage>().Select(p => p.Text));
                 Assert.Contains("\\red0\\green0\\blue255", ((NtRichTextBox)templates.TabPages[0].Controls[0]).Rtf);
 
+                // 再表示 rebuilds the tab.
+                host.Click("mnuTabTableInfoDispReFresh_Click");
+                data = DataGrid((NtTabControl)host.TabMain.SelectedTab.Controls[0]);
+                Assert.Equal(4, data.RowCount);
+                // Without a current cell the program gives binary cells no picture; painting them must
+                // not fail (a failed paint ends the program under Mono).
+                data.CurrentCell = null;
+                Assert.Null(data["pic", 0].FormattedValue);
+                Assert.Null(data["pic", 1].FormattedValue);
+
                 host.OpenTable("v_item");
                 Assert.Equal(2, host.TabMain.TabCount);
                 host.OpenTable("item");
@@ -192,6 +202,9 @@ namespace NorraLor.Tests
                 NtDataGridView fields = Fields(tab, 1);
                 Assert.Equal(new[] { "id:AUTOINCREMENT", "name:TEXT", "qty:INTEGER", "pic:BLOB" },
                     Enumerable.Range(0, 4).Select(i => fields[0, i].Value + ":" + fields[1, i].Value));
+                // Only the AUTOINCREMENT row's cells are shown locked.
+                Assert.Equal(FenbeLia.SynoDor.SystemValue.NoInputRichTextBackColor, fields[4, 0].InheritedStyle.BackColor);
+                Assert.NotEqual(FenbeLia.SynoDor.SystemValue.NoInputRichTextBackColor, fields[4, 2].InheritedStyle.BackColor);
 
                 Type(fields, 0, 2, "amount");
                 Type(fields, 0, 4, "note");
