@@ -62,6 +62,19 @@ namespace FenbeLia.NorraLor
         }
 
         /// <summary>
+        /// ファイルへ保存する(テキスト形式は読込と同じUTF-8で保存する。MonoはASCIIで保存して日本語が失われるため)
+        /// </summary>
+        public new void SaveFile(string path, RichTextBoxStreamType fileType)
+        {
+            if (fileType == RichTextBoxStreamType.RichText || fileType == RichTextBoxStreamType.RichNoOleObjs)
+            {
+                base.SaveFile(path, fileType);
+                return;
+            }
+            System.IO.File.WriteAllText(path, string.Join(System.Environment.NewLine, Lines));
+        }
+
+        /// <summary>
         /// 左右にドッキングしている時、高さはドッキングに任せて、Sizeの指定からは幅だけを使う
         /// (Monoではクエリ入力のResizeでSizeを設定するとレイアウトと交互にサイズ変更が続くため)
         /// </summary>

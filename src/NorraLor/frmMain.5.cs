@@ -240,6 +240,8 @@ namespace FenbeLia.NorraLor
                 cmdExce.Text = "実行(&E)";
                 cmdExce.Click += new EventHandler(Exec_Click);
                 cmdExce.Dock = DockStyle.Bottom;
+                // The substitute for MY_FONT under Mono is taller, and a button too low for its text shows none.
+                cmdExce.AutoSize = true;
                 this.tabMain.TabPages[this.tabMain.TabPages.Count - 1].Controls.Add(cmdExce);
 
                 TAB_INFO tabInfo = new TAB_INFO();

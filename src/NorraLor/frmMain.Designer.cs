@@ -106,7 +106,6 @@ namespace FenbeLia.NorraLor
             InitMenuItem(this.mnuOpenDBFile, "mnuOpenDBFile", "データベースファイルを開く(&O)...", this.mnuOpenDBFile_Click);
             this.mnuSeparator1.Name = "mnuSeparator1";
             InitMenuItem(this.mnuNewQuery, "mnuNewQuery", "新しいクエリ(&Q)", this.mnuNewQuery_Click);
-            this.mnuNewQuery.ShortcutKeys = Keys.Control | Keys.N;
             InitMenuItem(this.mnuOpenSQLFile, "mnuOpenSQLFile", "SQLファイルを開く(&L)...", this.mnuOpenSQLFile_Click);
             this.mnuSeparator4.Name = "mnuSeparator4";
             InitMenuItem(this.mnuSave, "mnuSave", "保存(&S)", this.mnuSave_Click);
