@@ -81,7 +81,7 @@ namespace NorraLor.Tests
             Form.Dispose();
             Application.DoEvents();
             Directory.SetCurrentDirectory(oldDir);
-            //KEEP try { Directory.Delete(Dir, true); } catch (IOException) { }
+            try { Directory.Delete(Dir, true); } catch (IOException) { }
         }
     }
 
