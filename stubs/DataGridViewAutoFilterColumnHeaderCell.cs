@@ -21,6 +21,8 @@ namespace DataGridViewAutoFilter
         private const int BUTTON_WIDTH = 16;
         /// <summary>値の一覧(最後に開いたもの)</summary>
         private ContextMenuStrip cmsFilter;
+        /// <summary>クリックを受け取っているグリッド</summary>
+        private DataGridView dgvOwner;
 
         /// <summary>
         /// 元のヘッダーセルの値とスタイルを引き継いで作成する
@@ -52,15 +54,32 @@ namespace DataGridViewAutoFilter
         }
 
         /// <summary>
+        /// グリッドに付いた時、列ヘッダーのクリックを受け取るようにする
+        /// (Monoはヘッダーセル自身にはマウスのイベントを渡さないため、グリッドのイベントを使う)
+        /// </summary>
+        protected override void OnDataGridViewChanged()
+        {
+            base.OnDataGridViewChanged();
+            if (dgvOwner != null)
+            {
+                dgvOwner.ColumnHeaderMouseClick -= Owner_ColumnHeaderMouseClick;
+            }
+            dgvOwner = this.DataGridView;
+            if (dgvOwner != null)
+            {
+                dgvOwner.ColumnHeaderMouseClick += Owner_ColumnHeaderMouseClick;
+            }
+        }
+
+        /// <summary>
         /// ドロップダウンの印がクリックされたら値の一覧を表示する
         /// </summary>
-        protected override void OnMouseClick(DataGridViewCellMouseEventArgs e)
+        private void Owner_ColumnHeaderMouseClick(object sender, DataGridViewCellMouseEventArgs e)
         {
-            BindingSource bsData = (this.DataGridView == null) ? null : this.DataGridView.DataSource as BindingSource;
-            Rectangle rctCell = (bsData == null) ? Rectangle.Empty : this.DataGridView.GetCellDisplayRectangle(this.ColumnIndex, -1, false);
-            if (bsData == null || e.X < rctCell.Width - BUTTON_WIDTH)
+            BindingSource bsData = this.DataGridView.DataSource as BindingSource;
+            Rectangle rctCell = this.DataGridView.GetCellDisplayRectangle(this.ColumnIndex, -1, false);
+            if (e.ColumnIndex != this.ColumnIndex || bsData == null || e.X < rctCell.Width - BUTTON_WIDTH)
             {
-                base.OnMouseClick(e);
                 return;
             }
 

@@ -266,8 +266,6 @@ namespace FenbeLia.NorraLor
             this.splitContainer3.Orientation = Orientation.Horizontal;
             this.splitContainer3.Panel1.Controls.Add(this.lvwDBFile);
             this.splitContainer3.Panel2.Controls.Add(this.lvwTableName);
-            this.splitContainer3.Panel1.Resize += new EventHandler(this.splitContainer3_Panel1_Resize);
-            this.splitContainer3.Panel2.Resize += new EventHandler(this.splitContainer3_Panel2_Resize);
 
             //
             // splitContainer2 (メインタブ | 処理結果タブ)
@@ -306,6 +304,8 @@ namespace FenbeLia.NorraLor
             this.splitContainer2.SplitterDistance = 350;
             this.splitContainer3.Size = new Size(200, 554);
             this.splitContainer3.SplitterDistance = 200;
+            this.splitContainer3.Panel1.Resize += new EventHandler(this.splitContainer3_Panel1_Resize);
+            this.splitContainer3.Panel2.Resize += new EventHandler(this.splitContainer3_Panel2_Resize);
             this.Load += new EventHandler(this.frmMain_Load);
             this.FormClosing += new FormClosingEventHandler(this.frmMain_FormClosing);
             this.FormClosed += new FormClosedEventHandler(this.frmMain_FormClosed);

@@ -22,6 +22,7 @@ namespace NorraLor.Tests
                 Assert.Equal(0L, Db.Scalar(path, "SELECT COUNT(*) FROM sqlite_master"));
                 ListViewItem item = host.DBList.Items.Cast<ListViewItem>().Single();
                 Assert.Equal("fresh.db", item.Text);
+                Assert.True(host.DBList.Columns[0].Width > 0);
                 Assert.Equal(path, item.SubItems[1].Text);
                 Assert.True(item.Selected);
                 Assert.Empty(host.TableList.Items);

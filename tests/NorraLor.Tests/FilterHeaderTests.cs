@@ -25,10 +25,11 @@ namespace NorraLor.Tests
                 NtDataGridView grid = TableTabTests.DataGrid(host.OpenTable("item"));
                 Assert.All(grid.Columns.Cast<DataGridViewColumn>(), c => Assert.IsType<DataGridViewAutoFilterColumnHeaderCell>(c.HeaderCell));
 
+                // A click on the mark at the right of the header.
                 DataGridViewColumnHeaderCell header = grid.Columns["name"].HeaderCell;
-                int width = grid.GetCellDisplayRectangle(header.ColumnIndex, -1, false).Width;
-                typeof(DataGridViewColumnHeaderCell).GetMethod("OnMouseClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(header,
-                    new object[] { new DataGridViewCellMouseEventArgs(header.ColumnIndex, -1, width - 4, 5, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0)) });
+                System.Drawing.Rectangle rect = grid.GetCellDisplayRectangle(header.ColumnIndex, -1, false);
+                typeof(Control).GetMethod("OnMouseClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(grid,
+                    new object[] { new MouseEventArgs(MouseButtons.Left, 1, rect.Right - 4, rect.Top + 5, 0) });
                 ContextMenuStrip list = (ContextMenuStrip)typeof(DataGridViewAutoFilterColumnHeaderCell).GetField("cmsFilter", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(header);
                 Assert.Equal(new[] { "(すべて)", "apple", "banana" }, list.Items.Cast<ToolStripItem>().Select(i => i.Text));
 
