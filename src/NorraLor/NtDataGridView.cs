@@ -25,6 +25,12 @@ namespace FenbeLia.NorraLor
         private DataGridViewAutoSizeColumnsMode autoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.None;
         // MonoはBindingContextChangedを列の作成前に発生させるため、列ができてから通知する
         private EventHandler bindingContextChanged;
+        // 行を離れる時の確定中か、新規行の追加中か(その間のMono内部のカレントセルの変更では確定しない)
+        private bool blnRowChanging;
+        private bool blnAddingRow;
+        // 入力中の新規行(確定前)の位置(無ければ-1)と、値が入力されたか
+        private int intPendingRow = -1;
+        private bool blnPendingDirty;
 
         /// <summary>列幅の自動調整モード(バインドの後で反映する)</summary>
         public new DataGridViewAutoSizeColumnsMode AutoSizeColumnsMode
@@ -120,28 +126,22 @@ namespace FenbeLia.NorraLor
             }
         }
 
-        // 行を離れる時の確定中か、新規行の追加中か(その間のMono内部のカレントセルの変更では確定しない)
-        private bool blnRowChanging;
-        private bool blnAddingRow;
-        // 入力中の新規行(確定前)の位置(無ければ-1)と、値が入力されたか
-        private int intPendingRow = -1;
-        private bool blnPendingDirty;
-
         /// <summary>
         /// 新規行に入った時：確定前の行をデータの最後に追加し、新規行(最下行)はその下に残す
         /// (Monoの新規行の処理は、確定前の行を二重に追加したり取り消したりするため)
         /// </summary>
         protected override void OnUserAddedRow(DataGridViewRowEventArgs e)
         {
-            CurrencyManager cm = (base.DataSource == null) ? null : (CurrencyManager)BindingContext[base.DataSource, DataMember];
-            if (cm == null || blnAddingRow)
+            if (base.DataSource == null)
             {
-                if (cm == null)
-                {
-                    base.OnUserAddedRow(e);
-                }
+                base.OnUserAddedRow(e);
                 return;
             }
+            if (blnAddingRow)
+            {
+                return;
+            }
+            CurrencyManager cm = (CurrencyManager)BindingContext[base.DataSource, DataMember];
             blnAddingRow = true;
             try
             {

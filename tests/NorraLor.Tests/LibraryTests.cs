@@ -66,7 +66,7 @@ namespace NorraLor.Tests
             db.ExecuteNonQuery("UPDATE nosuch SET a = 1", ref err, ref fault);
             Assert.True(err);
             Assert.Contains("nosuch", fault.Message);
-            Assert.NotNull(db.ExecuteReader("SELEC", ref err, ref fault) == null ? fault : null);
+            Assert.Null(db.ExecuteReader("SELEC", ref err, ref fault));
             Assert.True(err);
 
             Assert.Equal(0, db.BeginTransaction());

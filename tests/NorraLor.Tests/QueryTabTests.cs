@@ -111,6 +111,13 @@ namespace NorraLor.Tests
                 Assert.Equal("a:q2.sql", host.TabMain.SelectedTab.Text);
                 Assert.Equal("-- 保存\nSELECT 1", File.ReadAllText(other));
 
+                // The tab's own menu names the file and saves it.
+                box.Text = "SELECT 'tab'";
+                OpenOn(host.Get<ContextMenuStrip>("tabMainMenuStrip"), host.TabMain);
+                Assert.Equal("q2.sql の保存(&S)", host.Get<ToolStripMenuItem>("mnuTabMainSave").Text);
+                host.Get<ToolStripMenuItem>("mnuTabMainSave").PerformClick();
+                Assert.Equal("SELECT 'tab'", File.ReadAllText(other));
+
                 // A new query saved for the first time asks for the file.
                 host.Click("mnuNewQuery_Click");
                 QueryBox(host).Text = "SELECT 2";

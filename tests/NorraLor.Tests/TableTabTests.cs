@@ -177,7 +177,7 @@ namespace NorraLor.Tests
             }
         }
     
-        /// <summary>The field page's grid, and a press of one of its buttons.</summary>
+        /// <summary>The field page's grid.</summary>
         internal static NtDataGridView Fields(NtTabControl tab, int page)
         {
             NtDataGridView grid = Page<NtDataGridView>(tab, page);
@@ -185,9 +185,15 @@ namespace NorraLor.Tests
             return grid;
         }
 
-        internal static System.Collections.Generic.List<string> Press(MainHost host, NtTabControl tab, int page, string handler, params Action<Form>[] answers)
+        /// <summary>Presses 反映 on a field page, answering the dialogs it shows.</summary>
+        internal static System.Collections.Generic.List<string> Apply(MainHost host, NtTabControl tab, int page, params Action<Form>[] answers)
         {
-            Button button = Ui.All(tab.TabPages[page]).OfType<Button>().First(b => b.Text == (handler == "btnAction_Click" ? "反映(&S)" : b.Text) && (handler == "btnAction_Click" || b.Text != "反映(&S)"));
+            return Press(host, tab, page, "btnAction_Click", "反映(&S)", answers);
+        }
+
+        internal static System.Collections.Generic.List<string> Press(MainHost host, NtTabControl tab, int page, string handler, string text, params Action<Form>[] answers)
+        {
+            Button button = Ui.All(tab.TabPages[page]).OfType<Button>().First(b => b.Text == text);
             return Ui.WithDialogs(() => host.Call(handler, button, EventArgs.Empty), answers);
         }
 
@@ -210,7 +216,7 @@ namespace NorraLor.Tests
                 Type(fields, 0, 4, "note");
                 fields[1, 4].Value = "TEXT";
                 Leave(fields, 0);
-                Press(host, tab, 1, "btnAction_Click", Ui.Yes);
+                Apply(host, tab, 1, Ui.Yes);
 
                 Assert.Equal("id,name,amount,pic,note", string.Join(",", Db.Scalar(db, "SELECT group_concat(name) FROM pragma_table_info('item')")));
                 Assert.Equal(11L, Db.Scalar(db, "SELECT SUM(amount) FROM item"));
@@ -232,7 +238,7 @@ namespace NorraLor.Tests
                 NtDataGridView fields = Fields(tab, 1);
                 DataTable table = (DataTable)fields.DataSource;
                 TextBox name = Page<TextBox>(tab, 1);
-                Func<string> press = () => Press(host, tab, 1, "btnAction_Click", Ui.Ok)[0];
+                Func<string> press = () => Apply(host, tab, 1, Ui.Ok)[0];
 
                 name.Text = " ";
                 Assert.Equal("テーブル名が入力されていません。", press());
@@ -251,10 +257,17 @@ namespace NorraLor.Tests
                 Assert.Equal("AUTOINCREMENT型は１テーブルに複数設定できません。", press());
                 Assert.Equal("id,name,qty,pic", string.Join(",", Db.Scalar(db, "SELECT group_concat(name) FROM pragma_table_info('item')")));
 
+                // 元に戻す reloads the fields from the file.
+                Press(host, tab, 1, "btnCancel_Click", "元に戻す(&C)", Ui.Yes);
+                fields = Fields((NtTabControl)host.TabMain.SelectedTab.Controls[0], 1);
+                Assert.Equal(new[] { "id:AUTOINCREMENT", "name:TEXT", "qty:INTEGER" }, Enumerable.Range(0, 3).Select(i => fields[0, i].Value + ":" + fields[1, i].Value));
+
                 host.Click("mnulvwTableNameAddTable_Click");
                 NtTabControl fresh = (NtTabControl)host.TabMain.SelectedTab.Controls[0];
                 Page<TextBox>(fresh, 0).Text = "t2";
-                Assert.Equal("フィールドが登録されていません。", Press(host, fresh, 0, "btnAction_Click", Ui.Ok)[0]);
+                Assert.Equal("フィールドが登録されていません。", Apply(host, fresh, 0, Ui.Ok)[0]);
+                Press(host, fresh, 0, "btnCancel_Click", "キャンセル(&C)", Ui.Yes);
+                Assert.Equal(new[] { "a:item" }, host.TabMain.TabPages.Cast<TabPage>().Select(p => p.Text));
             }
         }
 
@@ -270,7 +283,7 @@ namespace NorraLor.Tests
                 DataTable table = (DataTable)Fields(tab, 1).DataSource;
                 // A key over duplicate values: the copy fails on the unique constraint.
                 table.Rows[0][5] = true;
-                System.Collections.Generic.List<string> seen = Press(host, tab, 1, "btnAction_Click", Ui.Yes, Ui.Yes);
+                System.Collections.Generic.List<string> seen = Apply(host, tab, 1, Ui.Yes, Ui.Yes);
                 Assert.StartsWith("データの移行でエラーが有りました。", seen[1]);
                 Assert.Equal(0L, Db.Scalar(db, "SELECT COUNT(*) FROM log"));
                 Assert.Equal(1L, Db.Scalar(db, "SELECT COUNT(*) FROM sqlite_master WHERE name LIKE 'log!_2%' ESCAPE '!'"));
@@ -296,7 +309,7 @@ namespace NorraLor.Tests
                 fields[1, 1].Value = "VARCHAR";
                 Type(fields, 2, 1, "20");
                 Leave(fields, 0);
-                Press(host, tab, 0, "btnAction_Click", Ui.Yes);
+                Apply(host, tab, 0, Ui.Yes);
 
                 Assert.Equal("k:INTEGER:1,v:VARCHAR(20):0", Db.Scalar(db, "SELECT group_concat(name || ':' || type || ':' || pk) FROM pragma_table_info('t2')"));
                 Assert.Contains("t2", host.TableList.Items.Cast<ListViewItem>().Select(i => i.Text));
