@@ -133,6 +133,16 @@ namespace NorraLor.Tests
                 Type(grid, 2, 3, "cherry");
                 Leave(grid, 0);
                 Assert.Equal(4L, Db.Scalar(db, "SELECT ROWID FROM item WHERE name = 'cherry'"));
+
+                // A row breaking a constraint (name is NOT NULL) shows the error and keeps the row.
+                Type(grid, 1, 4, "11");
+                Leave(grid, 0);
+                Assert.Contains("name", grid.Rows[4].ErrorText);
+                Assert.Equal(4, grid.CurrentCell.RowIndex);
+                Assert.Equal(4L, Db.Scalar(db, "SELECT COUNT(*) FROM item"));
+                Type(grid, 2, 4, "date");
+                Leave(grid, 0);
+                Assert.Equal(5L, Db.Scalar(db, "SELECT COUNT(*) FROM item"));
                 Assert.Equal(5L, Db.Scalar(db, "SELECT qty FROM item WHERE name = 'cherry'"));
 
                 grid.ClearSelection();
