@@ -21,6 +21,15 @@ namespace NorraLor.Tests
         public readonly frmMain Form;
         private readonly string oldDir;
 
+        static MainHost()
+        {
+            // Mono's file dialogs start in the Desktop folder and refuse a typed path when it is missing (MONO.md M7)
+            if (!Directory.Exists(Environment.GetFolderPath(Environment.SpecialFolder.Desktop)))
+            {
+                Environment.SetEnvironmentVariable("XDG_DESKTOP_DIR", Path.GetTempPath());
+            }
+        }
+
         public MainHost(string smsXml = null)
         {
             oldDir = Directory.GetCurrentDirectory();
