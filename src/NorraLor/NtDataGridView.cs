@@ -200,6 +200,20 @@ namespace FenbeLia.NorraLor
         }
 
         /// <summary>
+        /// セルの検証後：編集中の値をセルに確定してからCellValidatedを発生させる
+        /// (MonoはCellValidatedの後で値を確定するため、ハンドラが選ぶ前の値を読む)
+        /// </summary>
+        protected override void OnCellValidated(DataGridViewCellEventArgs e)
+        {
+            DataGridViewCell cell = CurrentCell;
+            if (cell != null && cell.IsInEditMode && cell.ColumnIndex == e.ColumnIndex && cell.RowIndex == e.RowIndex)
+            {
+                cell.Value = cell.ParseFormattedValue(cell.EditedFormattedValue, cell.InheritedStyle, null, null);
+            }
+            base.OnCellValidated(e);
+        }
+
+        /// <summary>
         /// カレントセルの変更：行が変わる時は、行の編集を確定してRowValidating/RowValidatedを発生させる
         /// (Monoは行を離れる時にこれらを発生させないため)。値の無い新規行は取り消す。
         /// </summary>
@@ -246,8 +260,33 @@ namespace FenbeLia.NorraLor
                 if (intRow == intPendingRow)
                 {
                     // Monoは確定した新規行をもう一度追加するため、行を作り直す
+                    // (作り直しで消えるセルの入力不可と色は、確定した行までを移す)
                     intPendingRow = -1;
+                    bool[,] blnReadOnly = new bool[intRow + 1, ColumnCount];
+                    DataGridViewCellStyle[,] styles = new DataGridViewCellStyle[intRow + 1, ColumnCount];
+                    for (int r = 0; r <= intRow; r++)
+                    {
+                        for (int c = 0; c < ColumnCount; c++)
+                        {
+                            blnReadOnly[r, c] = this[c, r].ReadOnly;
+                            styles[r, c] = this[c, r].HasStyle ? this[c, r].Style : null;
+                        }
+                    }
                     cm.Refresh();
+                    for (int r = 0; r <= intRow && r < RowCount; r++)
+                    {
+                        for (int c = 0; c < ColumnCount; c++)
+                        {
+                            if (blnReadOnly[r, c])
+                            {
+                                this[c, r].ReadOnly = true;
+                            }
+                            if (styles[r, c] != null)
+                            {
+                                this[c, r].Style = styles[r, c];
+                            }
+                        }
+                    }
                 }
                 DataGridViewCellCancelEventArgs args = new DataGridViewCellCancelEventArgs(cell.ColumnIndex, intRow);
                 OnRowValidating(args);

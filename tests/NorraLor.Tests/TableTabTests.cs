@@ -349,6 +349,70 @@ namespace NorraLor.Tests
             }
         }
     
+        /// <summary>Picks a type from the 型 cell's drop-down as the user does (the cell stays in edit).</summary>
+        private static void Pick(NtDataGridView fields, int row, string type)
+        {
+            fields.CurrentCell = fields[1, row];
+            fields.BeginEdit(true);
+            ((ComboBox)fields.EditingControl).SelectedItem = type;
+            Application.DoEvents();
+        }
+
+        /// <summary>Which of the size, NOT NULL, default and PK cells of a row are locked and shown so.</summary>
+        private static string Locks(NtDataGridView fields, int row)
+        {
+            return string.Concat(Enumerable.Range(2, 4).Select(c => fields[c, row].ReadOnly && fields[c, row].InheritedStyle.BackColor == FenbeLia.SynoDor.SystemValue.NoInputRichTextBackColor ? "L" : "-"));
+        }
+
+        [Fact]
+        public void ATypePickedFromTheDropDownLocksOrOpensItsCellsAndIsRebuiltSo()
+        {
+            using (MainHost host = new MainHost())
+            {
+                string db = Db.Create(host.Dir, "a.db", "CREATE TABLE t(id INTEGER, code CHAR(10), memo TEXT);");
+                host.Register(db, "a");
+                NtTabControl tab = host.OpenTable("t");
+                NtDataGridView fields = Fields(tab, 1);
+
+                // A type without a size, left with the mouse: the size is cleared and locked.
+                Pick(fields, 1, "DATE");
+                Leave(fields, 2);
+                Assert.Equal("", fields[2, 1].Value);
+                Assert.Equal("L---", Locks(fields, 1));
+                // A type with a size opens the row again.
+                Pick(fields, 1, "VARCHAR");
+                Leave(fields, 2);
+                Assert.Equal("----", Locks(fields, 1));
+                Assert.Equal(System.Drawing.Color.White, fields[2, 1].InheritedStyle.BackColor);
+                Type(fields, 2, 1, "20");
+                // AUTOINCREMENT, left with a key: a key without size, default or NOT NULL, all locked.
+                Pick(fields, 0, "AUTOINCREMENT");
+                Key(fields, Keys.Tab);
+                Assert.Equal(new object[] { "", false, "", true }, Enumerable.Range(2, 4).Select(c => fields[c, 0].Value));
+                Assert.Equal("LLLL", Locks(fields, 0));
+                Apply(host, tab, 1, Ui.Yes);
+                Assert.Equal("id:INTEGER:1,code:VARCHAR(20):0,memo:TEXT:0", Db.Scalar(db, "SELECT group_concat(name || ':' || type || ':' || pk) FROM pragma_table_info('t')"));
+                Assert.Contains("AUTOINCREMENT", (string)Db.Scalar(db, "SELECT sql FROM sqlite_master WHERE name = 't'"));
+
+                // On a new table: rows typed into the new row keep their locks when the next row is added.
+                host.Click("mnulvwTableNameAddTable_Click");
+                NtTabControl fresh = (NtTabControl)host.TabMain.SelectedTab.Controls[0];
+                fields = Fields(fresh, 0);
+                Page<TextBox>(fresh, 0).Text = "t2";
+                Type(fields, 0, 0, "k");
+                Pick(fields, 0, "AUTOINCREMENT");
+                Key(fields, Keys.Tab);
+                Type(fields, 0, 1, "d");
+                Pick(fields, 1, "DATE");
+                Leave(fields, 0);
+                Assert.Equal("LLLL", Locks(fields, 0));
+                Assert.Equal("L---", Locks(fields, 1));
+                Apply(host, fresh, 0, Ui.Yes);
+                Assert.Equal("k:INTEGER:1,d:DATE:0", Db.Scalar(db, "SELECT group_concat(name || ':' || type || ':' || pk) FROM pragma_table_info('t2')"));
+                Assert.DoesNotContain("dgv_CellValidated", File.Exists(host.PathOf("SMS.log")) ? File.ReadAllText(host.PathOf("SMS.log")) : "");
+            }
+        }
+
         [Fact]
         public void FieldRulesCheckSizesNamesAutoIncrementsAndInitialValues()
         {
