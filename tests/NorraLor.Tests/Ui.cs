@@ -26,7 +26,9 @@ namespace NorraLor.Tests
             // Mono's file dialogs start in the Desktop folder and refuse a typed path when it is missing (MONO.md M7)
             if (!Directory.Exists(Environment.GetFolderPath(Environment.SpecialFolder.Desktop)))
             {
-                Environment.SetEnvironmentVariable("XDG_DESKTOP_DIR", Path.GetTempPath());
+                string desktop = Path.Combine(Path.GetTempPath(), "norralor-desktop");
+                Directory.CreateDirectory(desktop);
+                Environment.SetEnvironmentVariable("XDG_DESKTOP_DIR", desktop);
             }
         }
 
