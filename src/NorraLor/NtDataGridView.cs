@@ -226,19 +226,14 @@ namespace FenbeLia.NorraLor
             blnRowChanging = true;
             try
             {
-                DataGridViewCell cell = CurrentCell;
-                int intRow = cell.RowIndex;
-                CurrencyManager cm = (CurrencyManager)BindingContext[base.DataSource, DataMember];
-                if (!EndEdit())
+                int intRow = CurrentCell.RowIndex;
+                bool blnCancelled;
+                if (!CommitRow(out blnCancelled))
                 {
                     return false;
                 }
-                if (intRow == intPendingRow && !blnPendingDirty)
+                if (blnCancelled)
                 {
-                    intPendingRow = -1;
-                    blnAddingRow = true;
-                    cm.CancelCurrentEdit();
-                    blnAddingRow = false;
                     rowIndex = (rowIndex > intRow) ? rowIndex - 1 : rowIndex;
                     bool blnRet = base.SetCurrentCellAddressCore(columnIndex, rowIndex, setAnchorCellAddress, validateCurrentCell, throughMouseClick);
                     if (rowIndex == NewRowIndex && intPendingRow < 0)
@@ -247,60 +242,124 @@ namespace FenbeLia.NorraLor
                     }
                     return blnRet;
                 }
-                try
-                {
-                    cm.EndCurrentEdit();
-                }
-                catch (Exception ex)
-                {
-                    // 制約違反などは行のエラーとして扱い、行に留まる
-                    OnDataError(false, new DataGridViewDataErrorEventArgs(ex, cell.ColumnIndex, intRow, DataGridViewDataErrorContexts.Commit));
-                    return false;
-                }
-                if (intRow == intPendingRow)
-                {
-                    // Monoは確定した新規行をもう一度追加するため、行を作り直す
-                    // (作り直しで消えるセルの入力不可と色は、確定した行までを移す)
-                    intPendingRow = -1;
-                    bool[,] blnReadOnly = new bool[intRow + 1, ColumnCount];
-                    DataGridViewCellStyle[,] styles = new DataGridViewCellStyle[intRow + 1, ColumnCount];
-                    for (int r = 0; r <= intRow; r++)
-                    {
-                        for (int c = 0; c < ColumnCount; c++)
-                        {
-                            blnReadOnly[r, c] = this[c, r].ReadOnly;
-                            styles[r, c] = this[c, r].HasStyle ? this[c, r].Style : null;
-                        }
-                    }
-                    cm.Refresh();
-                    for (int r = 0; r <= intRow && r < RowCount; r++)
-                    {
-                        for (int c = 0; c < ColumnCount; c++)
-                        {
-                            if (blnReadOnly[r, c])
-                            {
-                                this[c, r].ReadOnly = true;
-                            }
-                            if (styles[r, c] != null)
-                            {
-                                this[c, r].Style = styles[r, c];
-                            }
-                        }
-                    }
-                }
-                DataGridViewCellCancelEventArgs args = new DataGridViewCellCancelEventArgs(cell.ColumnIndex, intRow);
-                OnRowValidating(args);
-                if (args.Cancel)
-                {
-                    return false;
-                }
-                OnRowValidated(new DataGridViewCellEventArgs(cell.ColumnIndex, intRow));
                 return base.SetCurrentCellAddressCore(columnIndex, rowIndex, setAnchorCellAddress, validateCurrentCell, throughMouseClick);
             }
             finally
             {
                 blnRowChanging = false;
             }
+        }
+
+        /// <summary>
+        /// フォーカスが他のコントロールへ移る時：行の編集を確定してRowValidating/RowValidatedを発生させる
+        /// (Monoはセルの編集を終えるだけのため)。確定できない時はフォーカスを移さない。
+        /// 値の無い新規行はデータに含まれないため、戻った時の入力に備えてそのまま残す。
+        /// </summary>
+        protected override void OnValidating(CancelEventArgs e)
+        {
+            if (!blnRowChanging && !blnAddingRow && CurrentCell != null && base.DataSource != null
+                && !(CurrentCell.RowIndex == intPendingRow && !blnPendingDirty && !IsCurrentCellDirty))
+            {
+                blnRowChanging = true;
+                try
+                {
+                    bool blnCancelled;
+                    e.Cancel = !CommitRow(out blnCancelled);
+                }
+                finally
+                {
+                    blnRowChanging = false;
+                }
+            }
+            base.OnValidating(e);
+        }
+
+        /// <summary>
+        /// クリック時：フォーカスが無ければフォーカスを移す
+        /// (Monoは一覧などから戻るクリックでキー入力をグリッドへ移さないため)
+        /// </summary>
+        protected override void OnMouseDown(MouseEventArgs e)
+        {
+            if (!ContainsFocus)
+            {
+                Focus();
+            }
+            base.OnMouseDown(e);
+        }
+
+        /// <summary>
+        /// 現在の行の編集を確定し、RowValidating/RowValidatedを発生させる。値の無い新規行は取り消す。
+        /// </summary>
+        /// <param name="blnCancelled">新規行を取り消したか</param>
+        /// <returns>行を離れてよいか</returns>
+        private bool CommitRow(out bool blnCancelled)
+        {
+            blnCancelled = false;
+            DataGridViewCell cell = CurrentCell;
+            int intRow = cell.RowIndex;
+            CurrencyManager cm = (CurrencyManager)BindingContext[base.DataSource, DataMember];
+            if (!EndEdit())
+            {
+                return false;
+            }
+            if (intRow == intPendingRow && !blnPendingDirty)
+            {
+                intPendingRow = -1;
+                blnAddingRow = true;
+                cm.CancelCurrentEdit();
+                blnAddingRow = false;
+                blnCancelled = true;
+                return true;
+            }
+            try
+            {
+                cm.EndCurrentEdit();
+            }
+            catch (Exception ex)
+            {
+                // 制約違反などは行のエラーとして扱い、行に留まる
+                OnDataError(false, new DataGridViewDataErrorEventArgs(ex, cell.ColumnIndex, intRow, DataGridViewDataErrorContexts.Commit));
+                return false;
+            }
+            if (intRow == intPendingRow)
+            {
+                // Monoは確定した新規行をもう一度追加するため、行を作り直す
+                // (作り直しで消えるセルの入力不可と色は、確定した行までを移す)
+                intPendingRow = -1;
+                bool[,] blnReadOnly = new bool[intRow + 1, ColumnCount];
+                DataGridViewCellStyle[,] styles = new DataGridViewCellStyle[intRow + 1, ColumnCount];
+                for (int r = 0; r <= intRow; r++)
+                {
+                    for (int c = 0; c < ColumnCount; c++)
+                    {
+                        blnReadOnly[r, c] = this[c, r].ReadOnly;
+                        styles[r, c] = this[c, r].HasStyle ? this[c, r].Style : null;
+                    }
+                }
+                cm.Refresh();
+                for (int r = 0; r <= intRow && r < RowCount; r++)
+                {
+                    for (int c = 0; c < ColumnCount; c++)
+                    {
+                        if (blnReadOnly[r, c])
+                        {
+                            this[c, r].ReadOnly = true;
+                        }
+                        if (styles[r, c] != null)
+                        {
+                            this[c, r].Style = styles[r, c];
+                        }
+                    }
+                }
+            }
+            DataGridViewCellCancelEventArgs args = new DataGridViewCellCancelEventArgs(cell.ColumnIndex, intRow);
+            OnRowValidating(args);
+            if (args.Cancel)
+            {
+                return false;
+            }
+            OnRowValidated(new DataGridViewCellEventArgs(cell.ColumnIndex, intRow));
+            return true;
         }
 
         /// <summary>

@@ -124,8 +124,11 @@ namespace NorraLor.Tests
                 host.Register(db, "a");
                 NtDataGridView grid = DataGrid(host.OpenTable("item"));
 
+                // An edit is saved when the focus leaves the grid, as when it leaves the row.
+                grid.Focus();
                 Type(grid, 2, 0, "pear");
-                Leave(grid, 1);
+                host.DBList.Focus();
+                Application.DoEvents();
                 Assert.Equal("pear", Db.Scalar(db, "SELECT name FROM item WHERE id = 1"));
 
                 // The key column is NOT NULL in the grid's table, so a new row needs it typed.
@@ -312,13 +315,21 @@ namespace NorraLor.Tests
                 NtTabControl tab = (NtTabControl)host.TabMain.SelectedTab.Controls[0];
                 NtDataGridView fields = Fields(tab, 0);
                 Page<TextBox>(tab, 0).Text = "t2";
+                Button apply = Ui.All(tab.TabPages[0]).OfType<Button>().First(b => b.Text == "反映(&S)");
+                fields.Focus();
                 Type(fields, 0, 0, "k");
                 fields[1, 0].Value = "INTEGER";
                 fields[5, 0].Value = true;
+                // Leaving the grid from an untouched new row keeps that row open for typing on return.
+                Leave(fields, 1);
+                apply.Focus();
+                fields.Focus();
                 Type(fields, 0, 1, "v");
                 fields[1, 1].Value = "VARCHAR";
                 Type(fields, 2, 1, "20");
-                Leave(fields, 0);
+                // The focus goes to 反映 with the last row still in edit: leaving the grid commits it.
+                apply.Focus();
+                Application.DoEvents();
                 Apply(host, tab, 0, Ui.Yes);
 
                 Assert.Equal("k:INTEGER:1,v:VARCHAR(20):0", Db.Scalar(db, "SELECT group_concat(name || ':' || type || ':' || pk) FROM pragma_table_info('t2')"));
