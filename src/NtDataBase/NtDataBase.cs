@@ -52,7 +52,8 @@ namespace FenbeLia.NtDataBase
         #region デストラクタ
         ~NtDataBase()
         {
-            Dispose ();
+            // The connection may already be finalized here, so only the flag is set.
+            Dispose (false);
         }//デストラクタ NtDataBase(終了)
         #endregion
 
@@ -126,7 +127,7 @@ namespace FenbeLia.NtDataBase
         /// <summary>オブジェクト破棄メソッド</summary>
         protected virtual void Dispose(bool disposing)
         {
-            if (!_disposed) return;
+            if (_disposed) return;
             if (disposing)
             {
                 blnConnectStatus = false;
@@ -156,8 +157,8 @@ namespace FenbeLia.NtDataBase
             try
             {
                 // Unlike the constructor, there is no existence check here, so a missing path is
-                // created as a new empty database. Any earlier conSql is replaced without being
-                // closed.
+                // created as a new empty database. Any earlier conSql is closed first.
+                CloseDataBaes();
                 conSql = new SQLiteConnection("Data Source=" + DBFilePath);
                 conSql.Open();
                 blnConnectStatus = true;
@@ -188,6 +189,7 @@ namespace FenbeLia.NtDataBase
                 {
                     conSql.Close();
                     conSql.Dispose();
+                    conSql = null;
                 }
             }
             catch (Exception ex)
@@ -207,7 +209,13 @@ namespace FenbeLia.NtDataBase
             {
                 // The lowercase keywords are accepted because SQLite keywords are
                 // case-insensitive. Only one transaction can be open per connection.
-                ExecuteNonQuery("begin");
+                bool blnErr = false;
+                Exception excErr = null;
+                ExecuteNonQuery("begin", ref blnErr, ref excErr);
+                if (blnErr)
+                {
+                    throw excErr;
+                }
                 blnTransactionStatus = true;
             }
             catch (Exception ex)
@@ -230,7 +238,13 @@ namespace FenbeLia.NtDataBase
             int rtnCde = 0;
             try
             {
-                ExecuteNonQuery("Commit");
+                bool blnErr = false;
+                Exception excErr = null;
+                ExecuteNonQuery("Commit", ref blnErr, ref excErr);
+                if (blnErr)
+                {
+                    throw excErr;
+                }
                 blnTransactionStatus = false;
             }
             catch (Exception ex)
@@ -251,7 +265,13 @@ namespace FenbeLia.NtDataBase
             int rtnCde = 0;
             try
             {
-                ExecuteNonQuery("rollback");
+                bool blnErr = false;
+                Exception excErr = null;
+                ExecuteNonQuery("rollback", ref blnErr, ref excErr);
+                if (blnErr)
+                {
+                    throw excErr;
+                }
                 blnTransactionStatus = false;
             }
             catch (Exception ex)
@@ -300,16 +320,15 @@ namespace FenbeLia.NtDataBase
 
             try
             {
-                // The NtDataReader is created empty and its SqlReader is filled in below.
-                using (NtDataReader ntReader = new NtDataReader())
+                // The NtDataReader is created empty and its SqlReader is filled in below. The
+                // caller reads and disposes it.
+                NtDataReader ntReader = new NtDataReader();
+                using (cmdSql = new SQLiteCommand(SQL, conSql))
                 {
-                    using (cmdSql = new SQLiteCommand(SQL, conSql))
-                    {
-                        //コマンド生成の際に、接続情報を渡して
-                        //１つのコネクションで複数のデータリーダークラスを使用するとエラーになる
-                        ntReader.SqlReader = Track(cmdSql.ExecuteReader());
-                        return ntReader;
-                    }
+                    //コマンド生成の際に、接続情報を渡して
+                    //１つのコネクションで複数のデータリーダークラスを使用するとエラーになる
+                    ntReader.SqlReader = Track(cmdSql.ExecuteReader());
+                    return ntReader;
                 }
             }
             catch (Exception ex)
@@ -335,15 +354,13 @@ namespace FenbeLia.NtDataBase
 
             try
             {
-                using (NtDataReader ntReader = new NtDataReader())
+                NtDataReader ntReader = new NtDataReader();
+                using (cmdSql = new SQLiteCommand(SQL, conSql))
                 {
-                    using (cmdSql = new SQLiteCommand(SQL, conSql))
-                    {
-                        //コマンド生成の際に、接続情報を渡して
-                        //１つのコネクションで複数のデータリーダークラスを使用するとエラーになる
-                        ntReader.SqlReader = Track(cmdSql.ExecuteReader());
-                        return ntReader;
-                    }
+                    //コマンド生成の際に、接続情報を渡して
+                    //１つのコネクションで複数のデータリーダークラスを使用するとエラーになる
+                    ntReader.SqlReader = Track(cmdSql.ExecuteReader());
+                    return ntReader;
                 }
             }
             catch (Exception ex)
@@ -615,13 +632,11 @@ namespace FenbeLia.NtDataBase
                 // sorted together.
                 strSQL.AppendLine("    ORDER BY name");
 
-                using (NtDataReader ntRs = new NtDataReader())
+                NtDataReader ntRs = new NtDataReader();
+                using (SQLiteCommand cmdSql = new SQLiteCommand(strSQL.ToString(), conSql))
                 {
-                    using (SQLiteCommand cmdSql = new SQLiteCommand(strSQL.ToString(), conSql))
-                    {
-                        ntRs.SqlReader = Track(cmdSql.ExecuteReader());
-                        return ntRs;
-                    }
+                    ntRs.SqlReader = Track(cmdSql.ExecuteReader());
+                    return ntRs;
                 }
                 
             }

@@ -40,14 +40,15 @@ namespace FenbeLia.NtDataBase
         #region デストラクタ
         ~NtDataReader()
         {
-            Dispose();
+            // The reader may already be finalized here, so only the flag is set.
+            Dispose(false);
         }//デストラクタ NtDataReader(終了)
         #endregion
 
         /// <summary>オブジェクト破棄メソッド</summary>
         protected virtual void Dispose(bool disposing)
         {
-            if (!_disposed) return;
+            if (_disposed) return;
             if (disposing)
             {
                 if (SqlReader != null)

@@ -58,9 +58,15 @@ namespace NorraLor.Tests
             Assert.Equal("apple", reader.GetCnvString("name"));
             Assert.Equal(new byte[] { 1, 2 }, (byte[])reader.GetValue(3));
             Assert.Equal("3", reader.GetCnvString(2));
+            reader.Dispose();
+            Assert.True(reader.SqlReader.IsClosed);
 
             bool err = true;
             Exception fault = null;
+            NtDataReader counted = db.ExecuteReader("SELECT COUNT(*) FROM item", ref err, ref fault);
+            Assert.False(err);
+            Assert.True(counted.Read());
+            Assert.Equal(3L, counted.GetInt64(0));
             Assert.Equal(1, db.ExecuteNonQuery("UPDATE item SET qty = 9 WHERE id = 1", ref err, ref fault));
             Assert.False(err);
             db.ExecuteNonQuery("UPDATE nosuch SET a = 1", ref err, ref fault);
@@ -71,9 +77,12 @@ namespace NorraLor.Tests
 
             Assert.Equal(0, db.BeginTransaction());
             Assert.True(db.TransactionStatus);
+            // A begin inside the open transaction fails and says so.
+            Assert.Equal(9, db.BeginTransaction());
             Assert.Equal(3, db.ExecuteNonQuery("DELETE FROM item"));
             Assert.Equal(0, db.Rollback());
             Assert.False(db.TransactionStatus);
+            Assert.Equal(9, db.Rollback());
             Assert.Equal(0, db.BeginTransaction());
             db.ExecuteNonQuery("INSERT INTO log VALUES ('kept')");
             Assert.Equal(0, db.Commit());
@@ -137,7 +146,8 @@ namespace NorraLor.Tests
             table.Rows.Add(null, 5, "x", 1.5, null, 1);
             Assert.True(db.SetDataTable(sql, table));
             Assert.Equal(0, db.GetDataTable("SELECT * FROM nosuch", "x").Rows.Count);
-            db.CloseDataBaes();
+            db.Dispose();
+            Assert.False(db.ConnectStatus);
         }
 
         [Fact]
