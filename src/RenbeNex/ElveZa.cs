@@ -152,16 +152,16 @@ namespace FenbeLia.RenbeNex
             ListViewItem itemy = (ListViewItem)y;
 
 
-            // A per-column mode, when one exists for this column, overwrites _mode itself, so Mode
-            // afterwards reports the last column's mode. Columns beyond the array keep whatever
-            // mode was left from before.
+            // A per-column mode, when one exists for this column, is used in place of Mode.
+            // Columns beyond the array use Mode.
+            ComparerMode mode = _mode;
             if (_columnModes != null && _columnModes.Length > _column)
             {
-                _mode = _columnModes[_column];
+                mode = _columnModes[_column];
             }
 
             //ソートモードによって比較
-            switch (_mode)
+            switch (mode)
             {
                 case ComparerMode.String:
                     // 文字列モード
@@ -169,7 +169,7 @@ namespace FenbeLia.RenbeNex
                     break;
                 case ComparerMode.Integer:
                     // 数値型モード
-                    compareResult = Int32.Parse(itemx.SubItems[_column].Text) - Int32.Parse(itemy.SubItems[_column].Text);
+                    compareResult = Int32.Parse(itemx.SubItems[_column].Text).CompareTo(Int32.Parse(itemy.SubItems[_column].Text));
                     break;
                 case ComparerMode.DateTime:
                     // 時間型モード

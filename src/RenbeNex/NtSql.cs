@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using System.Drawing;
 using FenbeLia.NorraLor;
@@ -105,6 +106,16 @@ namespace FenbeLia.RenbeNex
 
                 // インデントを開始するかのチェック
 
+                // Quoted text and line comments are set aside as single words, so the padding, the
+                // joined lines and the collapsed spaces below leave them as written. They are put
+                // back after the layout.
+                ArrayList aryKeep = new ArrayList();
+                strSql = Regex.Replace(strSql, "'(?:[^']|'')*'|\"(?:[^\"]|\"\")*\"|--[^\r\n]*", m =>
+                {
+                    aryKeep.Add(m.Value);
+                    return "\u0001" + (aryKeep.Count - 1) + "\u0001";
+                });
+
                 //インデント開始時の不要なスペースやタブは削除する。
                 strSql = strSql.Replace("\t", " ");
                 // "\r\n" has to be replaced before the lone "\r" and "\n", or a Windows line break
@@ -118,11 +129,11 @@ namespace FenbeLia.RenbeNex
                 strSql = strSql.Replace("　", " ");
                 // Commas, brackets and "=" are padded so each becomes a word of its own after the
                 // split. For example, "a=b,(c)" becomes "a = b , ( c )" once the spaces are
-                // collapsed.
+                // collapsed. "<=", ">=", "!=" and "==" stay whole.
                 strSql = strSql.Replace(",", " , ");
                 strSql = strSql.Replace("(", " ( ");
                 strSql = strSql.Replace(")", " ) ");
-                strSql = strSql.Replace("=", " = ");
+                strSql = Regex.Replace(strSql, "[<>!=]?=", " $0 ");
 
                 // One pass of Replace leaves runs of three or more spaces only partly collapsed,
                 // so it repeats until no double space is left. Otherwise Split(' ') would yield
@@ -449,11 +460,11 @@ namespace FenbeLia.RenbeNex
                                     // onto the SELECT line, giving "SELECT DISTINCT".
                                     strNewLine = " ";
                                     strNextLine = "\r\n";
-                                    if (blnFrom)
+                                    // A function after SELECT, as in "SELECT COUNT(DISTINCT a)",
+                                    // leaves blnFrom set, so the "\r\n" written after SELECT is
+                                    // checked to be the last thing written.
+                                    if (blnFrom && sbSql.ToString().EndsWith("\r\n"))
                                     {
-                                        // There is no length guard here, unlike the other Remove
-                                        // calls. The code relies on blnFrom being true only after
-                                        // SELECT has written its word and a "\r\n".
                                         sbSql.Remove(sbSql.Length - 2, 2);
                                     }
                                     break;
@@ -469,7 +480,7 @@ namespace FenbeLia.RenbeNex
                             case "AUTOMATIC_INDEX":
                             case "AVG":
                             case "CACHE_SIZE":
-                            case "CASE_SENSITIVE_LIKE ":
+                            case "CASE_SENSITIVE_LIKE":
                             case "CHANGES":
                             case "COALESCE":
                             case "COLLATION_LIST":
@@ -515,7 +526,7 @@ namespace FenbeLia.RenbeNex
                             case "NULLIF":
                             case "PAGE_COUNT":
                             case "PAGE_SIZE":
-                            case "PARSER_TRACE ":
+                            case "PARSER_TRACE":
                             case "QUICK_CHECK":
                             case "QUOTE":
                             case "RANDOM":
@@ -549,8 +560,8 @@ namespace FenbeLia.RenbeNex
                             case "TYPEOF":
                             case "UPPER":
                             case "USER_VERSION":
-                            case "VDBE_LISTING ":
-                            case "VDBE_TRACE ":
+                            case "VDBE_LISTING":
+                            case "VDBE_TRACE":
                             case "WAL_AUTOCHECKPOINT":
                             case "WAL_CHECKPOINT":
                             case "ZEROBLOB":
@@ -725,8 +736,9 @@ namespace FenbeLia.RenbeNex
                                                 {
                                                     aryParenthesesCnt.RemoveAt(idx);
                                                     idx -= 1;
+                                                    idx2 = 1;
                                                 }
-                                                if (aryParenthesesCnt.Count == 0)
+                                                else if (aryParenthesesCnt.Count == 0)
                                                 {
                                                     idx2 = 1;
                                                 }
@@ -811,6 +823,10 @@ namespace FenbeLia.RenbeNex
                         switch (strWord.ToUpper())
                         {
                             case "=":
+                            case "<=":
+                            case ">=":
+                            case "!=":
+                            case "==":
                                 {
                                     // "=" is joined to the previous word and followed by a space,
                                     // so "a = b" stays on one line. The Remove drops the "\r\n"
@@ -876,8 +892,9 @@ namespace FenbeLia.RenbeNex
                                     // When the count for this level falls to zero, the level's
                                     // brackets are all closed and the level is popped. A count
                                     // below zero means this ")" closes the bracket that opened the
-                                    // level, so that entry is removed first. idx2 = 1 keeps the
-                                    // ")" itself one step in from the level it returns to.
+                                    // level, so that entry alone is removed and the enclosing
+                                    // level stays. idx2 = 1 keeps the ")" itself one step in from
+                                    // the level it returns to.
                                     if (((Parentheses)aryParenthesesCnt[idx]).Cnt <= 0)
                                     {
                                         // If the count goes negative on the base entry, it is
@@ -888,8 +905,9 @@ namespace FenbeLia.RenbeNex
                                         {
                                             aryParenthesesCnt.RemoveAt(idx);
                                             idx -= 1;
+                                            idx2 = 1;
                                         }
-                                        if (aryParenthesesCnt.Count == 0)
+                                        else if (aryParenthesesCnt.Count == 0)
                                         {
                                             idx2 = 1;
                                         }
@@ -1033,12 +1051,13 @@ namespace FenbeLia.RenbeNex
                                     {
                                         // Words after HAVING are pulled onto the previous line
                                         // after a space. blnHaving stays set until a clause
-                                        // keyword clears it.
-                                        if (sbSql.Length > 1)
+                                        // keyword clears it. HAVING itself already ends with a
+                                        // space.
+                                        if (sbSql.ToString().EndsWith("\r\n"))
                                         {
                                             sbSql.Remove(sbSql.Length - 2, 2);
+                                            strNewLine = " ";
                                         }
-                                        strNewLine = " ";
                                         strNextLine = "\r\n";
                                     }
                                     else
@@ -1077,6 +1096,20 @@ namespace FenbeLia.RenbeNex
                 }
 
                 strSql = sbSql.ToString();
+
+                for (int iKeep = 0; iKeep < aryKeep.Count; iKeep++)
+                {
+                    string strKeep = (string)aryKeep[iKeep];
+                    string strMark = "\u0001" + iKeep + "\u0001";
+                    // A line comment has to end its line, or the words after it would become
+                    // comment text.
+                    if (strKeep.StartsWith("--") && strSql.IndexOf(strMark + "\r\n") == -1)
+                    {
+                        strSql = strSql.Replace(strMark + " ", strMark);
+                        strKeep += "\r\n";
+                    }
+                    strSql = strSql.Replace(strMark, strKeep);
+                }
 
                 // The break written after a leading word would otherwise not matter, but a break
                 // produced by UNION or ";" handling could put "\r\n" at the very start, so it is
@@ -1309,6 +1342,7 @@ namespace FenbeLia.RenbeNex
                 // to the start and the typing colour set back to black, so new input is not
                 // written in the last colour used.
                 rtb.Rtf = ntRich.Rtf;
+                ntRich.Dispose();
                 rtb.SelectionLength = 0;
                 rtb.SelectionStart = 0;
                 rtb.ForeColor = Color.Black;

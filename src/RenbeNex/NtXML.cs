@@ -187,7 +187,7 @@ namespace FenbeLia.RenbeNex
         /// <param name="disposing"></param>
         protected virtual void Dispose( bool disposing ) {
 
-            if ( !_disposed ) {
+            if ( _disposed ) {
                 return;
             }
 

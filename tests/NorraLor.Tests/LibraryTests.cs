@@ -159,6 +159,14 @@ namespace NorraLor.Tests
             Assert.Equal("create table t(a)", sql.SQLIndent("create table t(a)"));
             Assert.Equal("SELECT 1;\n DROP TABLE t", sql.SQLIndent("SELECT 1;\n DROP TABLE t"));
             Assert.Equal("", sql.SQLIndent(""));
+
+            // Comments and quoted text stay as written, comparison operators stay whole.
+            Assert.Equal("SELECT\r\n    a\r\n-- note\r\nFROM\r\n    t\r\nWHERE\r\n    b = 'x, (y)=z  w'\r\nAND c <= 1\r\n",
+                sql.SQLIndent("SELECT a -- note\nFROM t WHERE b = 'x, (y)=z  w' AND c <= 1"));
+            Assert.Equal("SELECT\r\nCOUNT( DISTINCT\r\na) FROM\r\n    t\r\n", sql.SQLIndent("SELECT COUNT(DISTINCT a) FROM t"));
+            Assert.Equal("SELECT\r\n    a\r\nFROM\r\n    t\r\nGROUP BY\r\n    a\r\nHAVING n > 1\r\n", sql.SQLIndent("SELECT a FROM t GROUP BY a HAVING n > 1"));
+            // Closing an inner subquery returns to the level of the one around it.
+            Assert.EndsWith("            t\r\n        )\r\n    y\r\n    )\r\nx\r\n", sql.SQLIndent("SELECT a FROM (SELECT b FROM (SELECT c FROM t) y) x"));
             Assert.Null(sql.SQLIndent(null));
         }
 
@@ -269,7 +277,13 @@ namespace NorraLor.Tests
             sorter.ColumnModes = new[] { ElveZa.ComparerMode.String, ElveZa.ComparerMode.Integer, ElveZa.ComparerMode.DateTime };
             sorter.Order = SortOrder.Ascending;
             Assert.True(sorter.Compare(a, b) > 0);
-            Assert.Equal(ElveZa.ComparerMode.Integer, sorter.Mode);
+            Assert.Equal(ElveZa.ComparerMode.String, sorter.Mode);
+            sorter.Column = 2;
+            Assert.True(sorter.Compare(a, b) > 0);
+            // A column beyond the modes sorts by Mode, not by the mode of the column sorted before it.
+            sorter.ColumnModes = new[] { ElveZa.ComparerMode.String, ElveZa.ComparerMode.Integer };
+            sorter.Column = 1;
+            Assert.True(sorter.Compare(a, b) > 0);
             sorter.Column = 2;
             Assert.True(sorter.Compare(a, b) > 0);
             sorter.Order = SortOrder.None;
