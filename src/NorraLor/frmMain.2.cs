@@ -433,6 +433,7 @@ namespace FenbeLia.NorraLor
                 // has already been read.
                 ntTabControl.ntDataBase.CloseDataBaes();
                 ntTabControl.ntDataBase.Dispose();
+                TabCreateNoProc = false;
 
                 toolStripStatusLabel.Text = "";
                 toolStripProgressBar.Visible = false;
@@ -679,6 +680,7 @@ namespace FenbeLia.NorraLor
                         break;
                     }
                 }
+                ntReader.Dispose();
             }
             catch (Exception execpt)
             {
@@ -780,8 +782,8 @@ namespace FenbeLia.NorraLor
                         dgvData.dtData.Columns[intCount].AllowDBNull = true;
                     }
 
-                    //「主キー」をセットする
-                    if (ntReader.GetCnvString(5) == "1")
+                    //「主キー」をセットする (複合キーでは2以降も主キー)
+                    if (ntReader.GetCnvString(5) != "0")
                     {
                         PrimaryKeyCols.Add(dgvData.dtData.Columns[intCount]);
                         // A primary-key column is always made non-nullable, whatever the notnull

@@ -7,6 +7,7 @@ using System.Drawing;
 using System.Linq;
 using System.Reflection;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using FenbeLia.NtDataBase;
 using FenbeLia.RenbeNex;
@@ -797,9 +798,10 @@ namespace FenbeLia.NorraLor
                 {
                     //とりあえず全部消す
                     trigerSql.Add("DROP " + drd.GetCnvString(0) + " " + drd.GetCnvString(1));
-                    // Every occurrence of the old table name in the stored CREATE text is
-                    // replaced, so the recreated objects point at the new table.
-                    indexSql.Add(drd.GetCnvString(2).Replace(subMon.strTableName, txtTableName.Text));
+                    // Every occurrence of the old table name as a whole name in the stored CREATE
+                    // text is replaced, so the recreated objects point at the new table. Names that
+                    // only contain it, such as a column "item_name" of "item", stay.
+                    indexSql.Add(Regex.Replace(drd.GetCnvString(2), @"(?<!\w)" + Regex.Escape(subMon.strTableName) + @"(?!\w)", m => txtTableName.Text));
                 }
                 #endregion
 

@@ -239,14 +239,14 @@ namespace FenbeLia.NorraLor
                         {
                             objTemp[4] = ntDataReader.GetCnvString(4);
                         }
-                        // pk is 1 only for a single-column key. For a composite key, SQLite gives
-                        // the column's position within the key, such as 2 or 3, so those columns
-                        // show False here.
-                        objTemp[5] = StringToBoolStr(ntDataReader.GetCnvString(5));
+                        // pk is the column's position within the key, 1, 2 or 3 for a composite
+                        // key, and 0 for a column outside it.
+                        objTemp[5] = (ntDataReader.GetCnvString(5) != "0").ToString();
                         table.Rows.Add(objTemp);
 
                         intCount++;
                     }
+                    ntDataReader.Dispose();
                     dgv.blnIsNew = false;
                 }
                 else
@@ -451,13 +451,19 @@ namespace FenbeLia.NorraLor
                     }
                     else
                     {
-                        // A type without a size clears any size already entered. The other cells
-                        // keep the state they had before, so a row changed away from AUTOINCREMENT
-                        // to a type without a size stays locked.
+                        // A type without a size clears any size already entered and locks it. The
+                        // other cells are opened, as a row changed away from AUTOINCREMENT has
+                        // them locked.
                         dgv[2, e.RowIndex].Value = string.Empty;
                         dgv[2, e.RowIndex].ReadOnly = true;
+                        dgv[3, e.RowIndex].ReadOnly = false;
+                        dgv[4, e.RowIndex].ReadOnly = false;
+                        dgv[5, e.RowIndex].ReadOnly = false;
 
                         dgv[2, e.RowIndex].Style.BackColor = SystemValue.NoInputRichTextBackColor;
+                        dgv[3, e.RowIndex].Style.BackColor = Color.White;
+                        dgv[4, e.RowIndex].Style.BackColor = Color.White;
+                        dgv[5, e.RowIndex].Style.BackColor = Color.White;
                     }
                 }
             }

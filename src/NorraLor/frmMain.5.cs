@@ -615,9 +615,9 @@ namespace FenbeLia.NorraLor
                 MsgView.Text += "実行時間：" + lngProcMilliseconds + "ミリ秒" + strJoka + "\r\n";
                 MsgView.Text += "--------------------------------------------------\r\n";
 
-                // The affected row count is shown only on success and only when nonzero. Plain
-                // SELECT statements usually report -1, which is nonzero and so gets printed too.
-                if (!blnErr && ntDataReader.SqlReader.RecordsAffected != 0)
+                // The affected row count is shown only on success and only when rows were
+                // affected. Plain SELECT statements report -1, which is not shown.
+                if (!blnErr && ntDataReader.SqlReader.RecordsAffected > 0)
                 {
                     MsgView.Text += "処理件数:" + ntDataReader.SqlReader.RecordsAffected + "" +
                                 "件が処理されました。\r\n";
@@ -1014,7 +1014,8 @@ namespace FenbeLia.NorraLor
             {
                 if (tabMain.SelectedIndex != -1)
                 {
-                    this.tabMain.TabPages.Remove(tabMain.SelectedTab);
+                    // Disposing the page also removes it from the tab control.
+                    this.tabMain.SelectedTab.Dispose();
                     // Forces a collection after closing a tab so the grids and DataTables of the
                     // closed tab are released at once.
                     GC.Collect();
@@ -1037,6 +1038,10 @@ namespace FenbeLia.NorraLor
         {
             try
             {
+                for (int idx = this.tabMain.TabPages.Count - 1; idx >= 0; idx--)
+                {
+                    this.tabMain.TabPages[idx].Dispose();
+                }
                 this.tabMain.TabPages.Clear();
             }
             catch (Exception er)
@@ -1057,7 +1062,8 @@ namespace FenbeLia.NorraLor
             {
                 if (tabProcInfo.SelectedIndex != -1)
                 {
-                    this.tabProcInfo.TabPages.Remove(tabProcInfo.SelectedTab);
+                    // Disposing the page also removes it from the tab control.
+                    this.tabProcInfo.SelectedTab.Dispose();
                     GC.Collect();
                 }
 
@@ -1078,6 +1084,10 @@ namespace FenbeLia.NorraLor
         {
             try
             {
+                for (int idx = this.tabProcInfo.TabPages.Count - 1; idx >= 0; idx--)
+                {
+                    this.tabProcInfo.TabPages[idx].Dispose();
+                }
                 this.tabProcInfo.TabPages.Clear();
             }
             catch (Exception er)

@@ -134,6 +134,13 @@ namespace FenbeLia.NorraLor
 			{
 				// 指定以外のタブを閉じる
 				TabPage rootPage = tabMain.SelectedTab;
+				for (int idx = tabMain.TabPages.Count - 1; idx >= 0; idx--)
+				{
+					if (tabMain.TabPages[idx] != rootPage)
+					{
+						tabMain.TabPages[idx].Dispose();
+					}
+				}
 				tabMain.TabPages.Clear();
 				tabMain.TabPages.Add(rootPage);
 			}
@@ -155,8 +162,8 @@ namespace FenbeLia.NorraLor
 				// actual page.
 				if (tabMain.SelectedIndex != -1)
 				{
-					// タブを閉じる
-					tabMain.TabPages.Remove(tabMain.SelectedTab);
+					// タブを閉じる (破棄でタブコントロールからも外れる)
+					tabMain.SelectedTab.Dispose();
 
 					// コレクション
 					GC.Collect();
@@ -197,6 +204,13 @@ namespace FenbeLia.NorraLor
 			{
 				// 指定以外のタブを閉じる
 				TabPage rootPage = tabProcInfo.SelectedTab;
+				for (int idx = tabProcInfo.TabPages.Count - 1; idx >= 0; idx--)
+				{
+					if (tabProcInfo.TabPages[idx] != rootPage)
+					{
+						tabProcInfo.TabPages[idx].Dispose();
+					}
+				}
 				tabProcInfo.TabPages.Clear();
 				tabProcInfo.TabPages.Add(rootPage);
 			}
@@ -216,8 +230,8 @@ namespace FenbeLia.NorraLor
 			{
 				if (tabProcInfo.SelectedIndex != -1)
 				{
-					// タブを閉じる
-					tabProcInfo.TabPages.Remove(tabProcInfo.SelectedTab);
+					// タブを閉じる (破棄でタブコントロールからも外れる)
+					tabProcInfo.SelectedTab.Dispose();
 
 					// コレクション
 					GC.Collect();
@@ -407,6 +421,7 @@ namespace FenbeLia.NorraLor
 				{
 					// Any failure while clearing is ignored so that the rebuild still runs.
 					tabMain.SelectedTab.Controls.Clear();
+					tabName.Dispose();
 				}
 				catch { }
 
@@ -424,11 +439,13 @@ namespace FenbeLia.NorraLor
 					grdTable.Focus();
 				}
 				catch {; }
-				// If AddTabTableInfo throws, this line is skipped and layout stays suspended.
+				// If AddTabTableInfo throws, this line is skipped and the catch below resumes the
+				// layout.
 				this.ResumeLayout();
 			}
 			catch (Exception err)
 			{
+				this.ResumeLayout();
 				NtLog.WriteErrLog(MethodBase.GetCurrentMethod().DeclaringType.Name, MethodBase.GetCurrentMethod().Name, err);
 				return;
 			}

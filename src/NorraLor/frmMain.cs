@@ -645,6 +645,11 @@ namespace FenbeLia.NorraLor
                         {
                             newdb.CloseDataBaes();
                         }
+                        else
+                        {
+                            MessageBox.Show("DBファイルの作成に失敗しました。", "エラー", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                            return;
+                        }
 
                         //ファイルパスが同じものは一覧に表示しない
                         bool flg = false;

@@ -241,6 +241,27 @@ namespace NorraLor.Tests
         }
     
         [Fact]
+        public void ACompositeKeyIsShownAndKeptAndARenameKeepsAnIndexOnAColumnNamedAfterTheTable()
+        {
+            using (MainHost host = new MainHost())
+            {
+                string db = Db.Create(host.Dir, "a.db", "CREATE TABLE line(order_id INTEGER, line_no INTEGER, line_text TEXT, PRIMARY KEY(order_id, line_no));" +
+                    "CREATE INDEX ix_line ON line(line_text); INSERT INTO line VALUES (1, 1, 'a'), (1, 2, 'b');");
+                host.Register(db, "a");
+                NtTabControl tab = host.OpenTable("line");
+                Assert.Equal(3, DataGrid(tab).RowCount);
+                NtDataGridView fields = Fields(tab, 1);
+                Assert.Equal(new object[] { true, true, false }, Enumerable.Range(0, 3).Select(i => fields[5, i].Value));
+
+                Page<TextBox>(tab, 1).Text = "entry";
+                Apply(host, tab, 1, Ui.Yes);
+                Assert.Equal("order_id:1,line_no:2,line_text:0", Db.Scalar(db, "SELECT group_concat(name || ':' || pk) FROM pragma_table_info('entry')"));
+                Assert.Equal("CREATE INDEX ix_line ON entry(line_text)", Db.Scalar(db, "SELECT sql FROM sqlite_master WHERE name = 'ix_line'"));
+                Assert.Equal(2L, Db.Scalar(db, "SELECT COUNT(*) FROM entry"));
+            }
+        }
+
+        [Fact]
         public void EachStructureCheckRefusesWithItsOwnMessage()
         {
             using (MainHost host = new MainHost())
@@ -401,6 +422,12 @@ namespace NorraLor.Tests
                 Key(fields, Keys.Tab);
                 Assert.Equal(new object[] { "", false, "", true }, Enumerable.Range(2, 4).Select(c => fields[c, 0].Value));
                 Assert.Equal("LLLL", Locks(fields, 0));
+                // Away from AUTOINCREMENT to a type without a size: only the size stays locked.
+                Pick(fields, 0, "DATE");
+                Leave(fields, 2);
+                Assert.Equal("L---", Locks(fields, 0));
+                Pick(fields, 0, "AUTOINCREMENT");
+                Key(fields, Keys.Tab);
                 Apply(host, tab, 1, Ui.Yes);
                 Assert.Equal("id:INTEGER:1,code:VARCHAR(20):0,memo:TEXT:0", Db.Scalar(db, "SELECT group_concat(name || ':' || type || ':' || pk) FROM pragma_table_info('t')"));
                 Assert.Contains("AUTOINCREMENT", (string)Db.Scalar(db, "SELECT sql FROM sqlite_master WHERE name = 't'"));
