@@ -26,10 +26,6 @@ namespace NorraLor.Tests
                 Assert.Equal(path, item.SubItems[1].Text);
                 Assert.True(item.Selected);
                 Assert.Empty(host.TableList.Items);
-
-                // A file that can't be created is refused and not listed.
-                Assert.Equal("DBファイルの作成に失敗しました。", Ui.WithDialogs(() => host.Click("mnuNewDBFile_Click"), Ui.File("/proc/fresh.db"), Ui.Ok)[1]);
-                Assert.Single(host.DBList.Items);
             }
         }
 

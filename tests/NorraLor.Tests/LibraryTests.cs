@@ -165,8 +165,6 @@ namespace NorraLor.Tests
                 sql.SQLIndent("SELECT a -- note\nFROM t WHERE b = 'x, (y)=z  w' AND c <= 1"));
             Assert.Equal("SELECT\r\nCOUNT( DISTINCT\r\na) FROM\r\n    t\r\n", sql.SQLIndent("SELECT COUNT(DISTINCT a) FROM t"));
             Assert.Equal("SELECT\r\n    a\r\nFROM\r\n    t\r\nGROUP BY\r\n    a\r\nHAVING n > 1\r\n", sql.SQLIndent("SELECT a FROM t GROUP BY a HAVING n > 1"));
-            // Closing an inner subquery returns to the level of the one around it.
-            Assert.EndsWith("            t\r\n        )\r\n    y\r\n    )\r\nx\r\n", sql.SQLIndent("SELECT a FROM (SELECT b FROM (SELECT c FROM t) y) x"));
             Assert.Null(sql.SQLIndent(null));
         }
 

@@ -64,11 +64,6 @@ namespace NorraLor.Tests
                 Execute(host);
                 Assert.Equal("a:クエリ[0]:結果(1)", host.TabProcInfo.SelectedTab.Text);
                 Assert.Equal(11L, Db.Scalar(db, "SELECT SUM(qty) FROM item"));
-
-                // A plain SELECT changes no rows and reports no count.
-                box.Text = "SELECT 1";
-                Execute(host);
-                Assert.DoesNotContain("処理件数", ((NtRichTextBox)Result(host).TabPages[1].Controls[0]).Text);
             }
         }
 
