@@ -732,22 +732,9 @@ namespace FenbeLia.RenbeNex
                                             aryParenthesesCnt[idx] = parenthesesTmp;
                                             if (((Parentheses)aryParenthesesCnt[idx]).Cnt <= 0)
                                             {
-                                                if (((Parentheses)aryParenthesesCnt[idx]).Cnt < 0)
-                                                {
-                                                    aryParenthesesCnt.RemoveAt(idx);
-                                                    idx -= 1;
-                                                    idx2 = 1;
-                                                }
-                                                else if (aryParenthesesCnt.Count == 0)
-                                                {
-                                                    idx2 = 1;
-                                                }
-                                                else
-                                                {
-                                                    aryParenthesesCnt.RemoveAt(idx);
-                                                    idx -= 1;
-                                                    idx2 = 1;
-                                                }
+                                                aryParenthesesCnt.RemoveAt(idx);
+                                                idx -= 1;
+                                                idx2 = 1;
                                             }
                                         }
                                     }
@@ -892,7 +879,7 @@ namespace FenbeLia.RenbeNex
                                     // When the count for this level falls to zero, the level's
                                     // brackets are all closed and the level is popped. A count
                                     // below zero means this ")" closes the bracket that opened the
-                                    // level, so that entry alone is removed and the enclosing
+                                    // level; that level alone is popped too and the enclosing
                                     // level stays. idx2 = 1 keeps the ")" itself one step in from
                                     // the level it returns to.
                                     if (((Parentheses)aryParenthesesCnt[idx]).Cnt <= 0)
@@ -901,22 +888,9 @@ namespace FenbeLia.RenbeNex
                                         // removed and idx becomes -1. After that the list is
                                         // empty, and later brackets skip counting through the
                                         // Count == 0 checks.
-                                        if (((Parentheses)aryParenthesesCnt[idx]).Cnt < 0)
-                                        {
-                                            aryParenthesesCnt.RemoveAt(idx);
-                                            idx -= 1;
-                                            idx2 = 1;
-                                        }
-                                        else if (aryParenthesesCnt.Count == 0)
-                                        {
-                                            idx2 = 1;
-                                        }
-                                        else
-                                        {
-                                            aryParenthesesCnt.RemoveAt(idx);
-                                            idx -= 1;
-                                            idx2 = 1;
-                                        }
+                                        aryParenthesesCnt.RemoveAt(idx);
+                                        idx -= 1;
+                                        idx2 = 1;
                                     }
                                     break;
                                 }
