@@ -199,6 +199,21 @@ namespace FenbeLia.NtDataBase
         }//SQLiteデータベースクローズ(終了)
 
         /// <summary>
+        /// トランザクション制御のSQLを実行し、失敗したら例外を投げる
+        /// </summary>
+        /// <param name="SQL">begin, Commit, rollback</param>
+        private void ExecuteTransactionSql(string SQL)
+        {
+            bool blnErr = false;
+            Exception excErr = null;
+            ExecuteNonQuery(SQL, ref blnErr, ref excErr);
+            if (blnErr)
+            {
+                throw excErr;
+            }
+        }
+
+        /// <summary>
         /// トランザクション開始
         /// </summary>
         /// <returns>0:OK 9:Error</returns>
@@ -209,13 +224,7 @@ namespace FenbeLia.NtDataBase
             {
                 // The lowercase keywords are accepted because SQLite keywords are
                 // case-insensitive. Only one transaction can be open per connection.
-                bool blnErr = false;
-                Exception excErr = null;
-                ExecuteNonQuery("begin", ref blnErr, ref excErr);
-                if (blnErr)
-                {
-                    throw excErr;
-                }
+                ExecuteTransactionSql("begin");
                 blnTransactionStatus = true;
             }
             catch (Exception ex)
@@ -238,13 +247,7 @@ namespace FenbeLia.NtDataBase
             int rtnCde = 0;
             try
             {
-                bool blnErr = false;
-                Exception excErr = null;
-                ExecuteNonQuery("Commit", ref blnErr, ref excErr);
-                if (blnErr)
-                {
-                    throw excErr;
-                }
+                ExecuteTransactionSql("Commit");
                 blnTransactionStatus = false;
             }
             catch (Exception ex)
@@ -265,13 +268,7 @@ namespace FenbeLia.NtDataBase
             int rtnCde = 0;
             try
             {
-                bool blnErr = false;
-                Exception excErr = null;
-                ExecuteNonQuery("rollback", ref blnErr, ref excErr);
-                if (blnErr)
-                {
-                    throw excErr;
-                }
+                ExecuteTransactionSql("rollback");
                 blnTransactionStatus = false;
             }
             catch (Exception ex)
