@@ -1038,10 +1038,7 @@ namespace FenbeLia.NorraLor
         {
             try
             {
-                for (int idx = this.tabMain.TabPages.Count - 1; idx >= 0; idx--)
-                {
-                    this.tabMain.TabPages[idx].Dispose();
-                }
+                DisposeTabPages(this.tabMain, null);
                 this.tabMain.TabPages.Clear();
             }
             catch (Exception er)
@@ -1084,10 +1081,7 @@ namespace FenbeLia.NorraLor
         {
             try
             {
-                for (int idx = this.tabProcInfo.TabPages.Count - 1; idx >= 0; idx--)
-                {
-                    this.tabProcInfo.TabPages[idx].Dispose();
-                }
+                DisposeTabPages(this.tabProcInfo, null);
                 this.tabProcInfo.TabPages.Clear();
             }
             catch (Exception er)

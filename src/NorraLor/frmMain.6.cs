@@ -126,6 +126,22 @@ namespace FenbeLia.NorraLor
 
 
 		/// <summary>
+		/// 指定以外のタブを破棄する (破棄でタブコントロールからも外れる)
+		/// </summary>
+		/// <param name="tab">タブコントロール</param>
+		/// <param name="keepPage">残すタブ (null ならすべて破棄)</param>
+		private void DisposeTabPages(TabControl tab, TabPage keepPage)
+		{
+			for (int idx = tab.TabPages.Count - 1; idx >= 0; idx--)
+			{
+				if (tab.TabPages[idx] != keepPage)
+				{
+					tab.TabPages[idx].Dispose();
+				}
+			}
+		}
+
+		/// <summary>
 		/// フォーム (メインタブのコンテキストメニュー)ほかのタブを閉じる
 		/// </summary>
 		private void mnuTabMainOtherTabClose_Click(object sender, System.EventArgs e)
@@ -134,13 +150,7 @@ namespace FenbeLia.NorraLor
 			{
 				// 指定以外のタブを閉じる
 				TabPage rootPage = tabMain.SelectedTab;
-				for (int idx = tabMain.TabPages.Count - 1; idx >= 0; idx--)
-				{
-					if (tabMain.TabPages[idx] != rootPage)
-					{
-						tabMain.TabPages[idx].Dispose();
-					}
-				}
+				DisposeTabPages(tabMain, rootPage);
 				tabMain.TabPages.Clear();
 				tabMain.TabPages.Add(rootPage);
 			}
@@ -204,13 +214,7 @@ namespace FenbeLia.NorraLor
 			{
 				// 指定以外のタブを閉じる
 				TabPage rootPage = tabProcInfo.SelectedTab;
-				for (int idx = tabProcInfo.TabPages.Count - 1; idx >= 0; idx--)
-				{
-					if (tabProcInfo.TabPages[idx] != rootPage)
-					{
-						tabProcInfo.TabPages[idx].Dispose();
-					}
-				}
+				DisposeTabPages(tabProcInfo, rootPage);
 				tabProcInfo.TabPages.Clear();
 				tabProcInfo.TabPages.Add(rootPage);
 			}
