@@ -1,5 +1,5 @@
 // 外部ライブラリ DataGridViewAutoFilter の代替 (stub)。
-// frmMain.2.cs が呼ぶコンストラクタだけを持つ、列ヘッダーのフィルター用セル。
+// frmMain.TableTab.cs が呼ぶコンストラクタだけを持つ、列ヘッダーのフィルター用セル。
 // ヘッダー右端の▼をクリックすると「(すべて)」と列の値の一覧を出し、選んだ値で
 // グリッドの BindingSource.Filter を設定する(「(すべて)」で解除)。
 using System;
