@@ -264,7 +264,7 @@ namespace NorraLor.Tests
         {
             ListViewItem a = new ListViewItem(new[] { "b", "10", "2024/01/02" });
             ListViewItem b = new ListViewItem(new[] { "a", "9", "2023/12/31" });
-            ElveZa sorter = new ElveZa(0, SortOrder.Ascending, ElveZa.ComparerMode.String);
+            ListViewItemComparer sorter = new ListViewItemComparer(0, SortOrder.Ascending, ListViewItemComparer.ComparerMode.String);
             Assert.True(sorter.Compare(a, b) > 0);
             sorter.Column = 0;
             Assert.Equal(SortOrder.Descending, sorter.Order);
@@ -272,14 +272,14 @@ namespace NorraLor.Tests
             sorter.Column = 1;
             Assert.Equal(SortOrder.Descending, sorter.Order);
 
-            sorter.ColumnModes = new[] { ElveZa.ComparerMode.String, ElveZa.ComparerMode.Integer, ElveZa.ComparerMode.DateTime };
+            sorter.ColumnModes = new[] { ListViewItemComparer.ComparerMode.String, ListViewItemComparer.ComparerMode.Integer, ListViewItemComparer.ComparerMode.DateTime };
             sorter.Order = SortOrder.Ascending;
             Assert.True(sorter.Compare(a, b) > 0);
-            Assert.Equal(ElveZa.ComparerMode.String, sorter.Mode);
+            Assert.Equal(ListViewItemComparer.ComparerMode.String, sorter.Mode);
             sorter.Column = 2;
             Assert.True(sorter.Compare(a, b) > 0);
             // A column beyond the modes sorts by Mode, not by the mode of the column sorted before it.
-            sorter.ColumnModes = new[] { ElveZa.ComparerMode.String, ElveZa.ComparerMode.Integer };
+            sorter.ColumnModes = new[] { ListViewItemComparer.ComparerMode.String, ListViewItemComparer.ComparerMode.Integer };
             sorter.Column = 1;
             Assert.True(sorter.Compare(a, b) > 0);
             sorter.Column = 2;
@@ -293,7 +293,7 @@ namespace NorraLor.Tests
                 form.Controls.Add(view);
                 form.Show();
                 view.Items.AddRange(new[] { a, b, new ListViewItem(new[] { "c", "100", "2020/01/01" }) });
-                view.ListViewItemSorter = new ElveZa(1, SortOrder.Ascending, ElveZa.ComparerMode.Integer);
+                view.ListViewItemSorter = new ListViewItemComparer(1, SortOrder.Ascending, ListViewItemComparer.ComparerMode.Integer);
                 view.Sort();
                 Assert.Equal(new[] { "9", "10", "100" }, view.Items.Cast<ListViewItem>().Select(i => i.SubItems[1].Text));
             }

@@ -7,7 +7,7 @@ namespace FenbeLia.RenbeNex
     /// <summary>
     /// リストビューアイテムを独自にソートを行うインターフェイスを継承したクラスです。
     /// </summary>
-    public class ElveZa : IComparer
+    public class ListViewItemComparer : IComparer
     {
         //------------------------------------------------------------------------------
         // private member
@@ -104,7 +104,7 @@ namespace FenbeLia.RenbeNex
         /// <param name="col">ソートの列</param>
         /// <param name="ord">ソート順</param>
         /// <param name="cmod">ソートモード</param>
-        public ElveZa(int col, SortOrder ord, ComparerMode cmod)
+        public ListViewItemComparer(int col, SortOrder ord, ComparerMode cmod)
         {
             _column = col;
             _order = ord;
@@ -115,7 +115,7 @@ namespace FenbeLia.RenbeNex
         /// インスタンスを初期化します。
         /// 列0/並び順昇順/文字列モード
         /// </summary>
-        public ElveZa()
+        public ListViewItemComparer()
         {
             // These are the same defaults as the field initializers: column 0, ascending, string
             // mode.
