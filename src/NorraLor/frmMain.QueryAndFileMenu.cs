@@ -63,7 +63,7 @@ namespace FenbeLia.NorraLor
                 NtRichTextBox MsgView = new NtRichTextBox();
                 MsgView.Dock = DockStyle.Fill;
                 MsgView.ScrollBars = RichTextBoxScrollBars.Both;
-                MsgView.Font = new Font(MY_FONT, 10);
+                MsgView.Font = new Font(MY_FONT, MY_FONT_SIZE);
                 MsgView.LanguageOption = RichTextBoxLanguageOptions.DualFont;
                 MsgView.ContextMenuStrip = NoInputNtRichMenuStrip;
                 MsgView.BackColor = SystemValue.NoInputRichTextBackColor;
@@ -112,7 +112,7 @@ namespace FenbeLia.NorraLor
                 NtRichTextBox MsgView = new NtRichTextBox();
                 MsgView.Dock = DockStyle.Fill;
                 MsgView.ScrollBars = RichTextBoxScrollBars.Both;
-                MsgView.Font = new Font(MY_FONT, 10);
+                MsgView.Font = new Font(MY_FONT, MY_FONT_SIZE);
                 MsgView.LanguageOption = RichTextBoxLanguageOptions.DualFont;
                 MsgView.ContextMenuStrip = NoInputNtRichMenuStrip;
                 MsgView.BackColor = SystemValue.NoInputRichTextBackColor;
@@ -148,7 +148,7 @@ namespace FenbeLia.NorraLor
                 NtRichTextBox MsgView = new NtRichTextBox();
                 MsgView.Dock = DockStyle.Fill;
                 MsgView.ScrollBars = RichTextBoxScrollBars.Both;
-                MsgView.Font = new Font(MY_FONT, 10);
+                MsgView.Font = new Font(MY_FONT, MY_FONT_SIZE);
                 MsgView.LanguageOption = RichTextBoxLanguageOptions.DualFont;
                 MsgView.ContextMenuStrip = NoInputNtRichMenuStrip;
                 MsgView.BackColor = SystemValue.NoInputRichTextBackColor;
@@ -224,7 +224,7 @@ namespace FenbeLia.NorraLor
 		        ntRichText.DragEnter += new DragEventHandler(File_DragEnter);
 		        ntRichText.DragDrop += new DragEventHandler(File_DragDrop);
                 ntRichText.KeyDown += new KeyEventHandler(QueryntRich_KeyDown);
-                ntRichText.Font = new Font(MY_FONT, 10);
+                ntRichText.Font = new Font(MY_FONT, MY_FONT_SIZE);
                 ntRichText.LanguageOption = RichTextBoxLanguageOptions.DualFont;
                 ntRichText.AcceptsTab = true;
                 ntRichText.ContextMenuStrip = QueryNtRichMenuStrip;
@@ -422,7 +422,7 @@ namespace FenbeLia.NorraLor
                     {
                         NtTabControl ntTab = new NtTabControl();
                         ntTab.Dock = DockStyle.Fill;
-                        ntTab.Font = new Font(MY_FONT, 10);
+                        ntTab.Font = new Font(MY_FONT, MY_FONT_SIZE);
                         ntTab.TabPages.Add("メッセージ");
 
                         NtRichTextBox MsgView = AddSQLMessage(ref ntTab, 0);
@@ -515,7 +515,7 @@ namespace FenbeLia.NorraLor
 
                 NtTabControl ntTab = new NtTabControl();
                 ntTab.Dock = DockStyle.Fill;
-                ntTab.Font = new Font(MY_FONT, 10);
+                ntTab.Font = new Font(MY_FONT, MY_FONT_SIZE);
 
                 try
                 {
@@ -530,7 +530,7 @@ namespace FenbeLia.NorraLor
                             dgvData.AllowUserToAddRows = false;
                             dgvData.AllowUserToDeleteRows = false;
                             dgvData.Dock = DockStyle.Fill;
-                            dgvData.Font = new Font(MY_FONT, 10);
+                            dgvData.Font = new Font(MY_FONT, MY_FONT_SIZE);
                             dgvData.DefaultCellStyle.BackColor =
                                 SynoDor.SystemValue.NoInputRichTextBackColor;
                             dgvData.ScrollBars = ScrollBars.Both;
@@ -701,7 +701,7 @@ namespace FenbeLia.NorraLor
                 // follows the tab page.
                 MsgView.Size = tabMain.Size;
                 MsgView.Dock = DockStyle.Fill;
-                MsgView.Font = new Font(MY_FONT, 10);
+                MsgView.Font = new Font(MY_FONT, MY_FONT_SIZE);
                 MsgView.LanguageOption = RichTextBoxLanguageOptions.DualFont;
                 MsgView.BackColor = SystemValue.NoInputRichTextBackColor;
                 MsgView.ReadOnly = true;

@@ -735,7 +735,7 @@ namespace FenbeLia.NorraLor
                 NtDataGridView dgvData = new NtDataGridView();
                 dgvData.Dock = DockStyle.Fill;
                 dgvData.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.AllCells;
-                dgvData.Font = new Font(MY_FONT, 10);
+                dgvData.Font = new Font(MY_FONT, MY_FONT_SIZE);
                 dgvData.CellPainting += new DataGridViewCellPaintingEventHandler(dgvData_CellPainting);
                 dgvData.DataError += new DataGridViewDataErrorEventHandler(dgvData_DataError);
                 dgvData.RowValidating += new DataGridViewCellCancelEventHandler(dgvData_RowValidating);

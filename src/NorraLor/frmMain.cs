@@ -156,7 +156,7 @@ namespace FenbeLia.NorraLor
             try
             {
                 // The version text is appended to the title that the designer sets.
-                this.Text = this.Text + "Ver1.2.1";
+                this.Text = this.Text + SystemValue.APP_VERSION;
 
                 tabProcInfo.AllowDrop = false;
 
@@ -624,14 +624,14 @@ namespace FenbeLia.NorraLor
                         int int_ret = ntfile.DeleteFile(SFD.FileName.Trim());
                         switch (int_ret)
                         {
-                            case 1:
+                            case NtFile.ERR_STATUS.USE_PROCESS_ERR:
                                 MessageBox.Show("ファイルが他のプログラムで使用されています。\r\nファイルを閉じてから再度実行してください。", "エラー", MessageBoxButtons.OK, MessageBoxIcon.Error);
                                 break;
-                            case 255:
+                            case NtFile.ERR_STATUS.SYSTEM_ERR:
                                 MessageBox.Show("DBファイルの作成に失敗しました。", "エラー", MessageBoxButtons.OK, MessageBoxIcon.Error);
                                 break;
                         }
-                        if (int_ret != 0)
+                        if (int_ret != NtFile.ERR_STATUS.NO_ERR)
                         {
                             return;
                         }
