@@ -309,7 +309,7 @@ namespace FenbeLia.NorraLor
 							// before the first colon is compared with the list item's text. Only
 							// tabs of this database are closed, and a database name that itself
 							// contains a colon would never match.
-							if (lvwDBFile.Items[lvwDBFile.SelectedItems[0].Index].Text == tabMain.TabPages[idx].Text.Split(new char[] { ':' })[0].ToString())
+							if (lvwDBFile.Items[lvwDBFile.SelectedItems[0].Index].Text == tabMain.TabPages[idx].Text.Split(new char[] { ':' })[0])
 							{
 								iCount = idx;
 								tabMain.TabPages.Remove(tabMain.TabPages[idx]);

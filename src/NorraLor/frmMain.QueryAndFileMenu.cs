@@ -386,7 +386,7 @@ namespace FenbeLia.NorraLor
                     ntRichText.ntDataBase.BeginTransaction();
 
                     stStart = DateTime.Now;
-                    string strSQL = ntRichText.Text.ToString();
+                    string strSQL = ntRichText.Text;
                     // A non-blank selection is run on its own in place of the whole text. A
                     // selection of only whitespace falls back to the full text.
                     if (!String.IsNullOrEmpty(ntRichText.SelectedText.Trim()))

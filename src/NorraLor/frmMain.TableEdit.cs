@@ -74,7 +74,7 @@ namespace FenbeLia.NorraLor
             }
             NtDataGridView dtv = (NtDataGridView)sender;
             // Errors on the new row are ignored until the row is committed.
-            if (e.RowIndex == ((NtDataGridView)sender).NewRowIndex)
+            if (e.RowIndex == dtv.NewRowIndex)
             {
                 return;
             }
@@ -89,8 +89,8 @@ namespace FenbeLia.NorraLor
                     // naming the column and the 1-based row.
                     if (e.Exception.Message.Equals("入力文字列の形式が正しくありません。"))
                     {
-                        ((NtDataGridView)sender).Rows[e.RowIndex].ErrorText = string.Format("[{0}]列、{1}行目のセルでエラーが発生しました。\n\n説明: {2}"
-                                                                     , ((NtDataGridView)sender).Columns[e.ColumnIndex].HeaderText
+                        dtv.Rows[e.RowIndex].ErrorText = string.Format("[{0}]列、{1}行目のセルでエラーが発生しました。\n\n説明: {2}"
+                                                                     , dtv.Columns[e.ColumnIndex].HeaderText
                                                                      , e.RowIndex + 1
                                                                      , e.Exception.Message);
                     }
@@ -100,7 +100,7 @@ namespace FenbeLia.NorraLor
                     }
                     else
                     {
-                        ((NtDataGridView)sender).Rows[e.RowIndex].ErrorText = e.Exception.Message;
+                        dtv.Rows[e.RowIndex].ErrorText = e.Exception.Message;
                     }
                 }
             }
@@ -257,7 +257,7 @@ namespace FenbeLia.NorraLor
                 }
                 else
                 {
-                    ((NtDataGridView)sender).AllowUserToAddRows = false;
+                    dtv.AllowUserToAddRows = false;
                 }
             }
             catch (Exception ex)
@@ -305,7 +305,7 @@ namespace FenbeLia.NorraLor
                     subMon.ntDataBase.CloseDataBaes();
                     // Runs even when the save fails, so the grid always gets its new row back.
                     subMon.ntDataBase.Dispose();
-                    ((NtDataGridView)sender).AllowUserToAddRows = true;
+                    dtv.AllowUserToAddRows = true;
                 }
             }
             catch (Exception ex)
@@ -361,7 +361,7 @@ namespace FenbeLia.NorraLor
                             return blnRt;
                         }
                         // A part that does not parse leaves 0, which fails the row.
-                        int.TryParse(WordArray[i].ToString().Trim(), out intBuf);
+                        int.TryParse(WordArray[i].Trim(), out intBuf);
                         if (intBuf == 0)
                         {
                             blnRt = false;

@@ -202,13 +202,13 @@ namespace FenbeLia.NorraLor
                             {
                                 // The declared type is split at the first "(". For "VARCHAR(20)"
                                 // the name is "VARCHAR" and the text after it is "20)".
-                                strDataTypeName = strDataType.Split('(')[0].ToString();
-                                string tempstr = strDataType.Split('(')[1].ToString();
+                                strDataTypeName = strDataType.Split('(')[0];
+                                string tempstr = strDataType.Split('(')[1];
                                 // Dropping the last character removes the closing parenthesis, so
                                 // "20)" becomes "20". For "DECIMAL(10,2)" the size is "10,2". A
                                 // declaration with text after ")" keeps everything up to its last
                                 // character.
-                                strDataTypeSize = tempstr.Substring(0, strDataType.Split('(')[1].ToString().Length - 1);
+                                strDataTypeSize = tempstr.Substring(0, strDataType.Split('(')[1].Length - 1);
                             }
                             else
                             {
@@ -494,7 +494,7 @@ namespace FenbeLia.NorraLor
                 {
                     foreach (string p in q)
                     {
-                        strTemp = p.ToString();
+                        strTemp = p;
                     }
                     // A strSizeUnu of "1" marks a type that takes no size. An unknown type also
                     // returns false.

@@ -128,7 +128,7 @@ namespace FenbeLia.NorraLor
 
                 // When the type is not found, indexing the empty result throws. The catch then
                 // returns "". A type attribute that is not listed in the switch also yields "".
-                switch (query.ToArray()[0].ToString())                                  //②
+                switch (query.ToArray()[0])                                  //②
                 {
                     case "DECIMAL":
                         strTypeInitValue = "0";

@@ -28,9 +28,9 @@ namespace FenbeLia.RenbeNex
         /// </summary>
         public struct ERR_STATUS
         {
-            public const int NO_ERR =           (int)0;                         // エラー無し
-            public const int USE_PROCESS_ERR =  (int)1;                         // ファイル使用中エラー                            
-            public const int SYSTEM_ERR =       (int)255;                       // システムエラー                            
+            public const int NO_ERR =           0;                              // エラー無し
+            public const int USE_PROCESS_ERR =  1;                              // ファイル使用中エラー                            
+            public const int SYSTEM_ERR =       255;                            // システムエラー                            
 
         }
         #endregion

@@ -44,9 +44,9 @@ namespace FenbeLia.RenbeNex
             /// ReadXML infers this kind from child tags, so XML_DATA.DataType defaults to FileInfo
             /// (0) until then.
             /// </summary>
-            FileInfo = (int)0,
-            WindowInfo = (int)1,
-            OptionInfo = (int)2,
+            FileInfo = 0,
+            WindowInfo = 1,
+            OptionInfo = 2,
         }
         #endregion
 
@@ -71,17 +71,17 @@ namespace FenbeLia.RenbeNex
             /// <summary>
             /// エラー無し
             /// </summary>
-            public static int NO_ERR = (int)0;
+            public static int NO_ERR = 0;
             
             /// <summary>
             /// ファイル無しエラー
             /// </summary>
-            public static int NO_FILE_ERR = (int)1;
+            public static int NO_FILE_ERR = 1;
 
             /// <summary>
             /// システムエラー
             /// </summary>
-            public static int SYSTEM_ERR = (int)255;
+            public static int SYSTEM_ERR = 255;
 
         }
 
