@@ -378,7 +378,7 @@ namespace FenbeLia.NorraLor
 
                 try
                 {
-                    NtDataReader ntDataReader = new NtDataReader();
+                    NtDataReader ntDataReader;
 
                     // A new connection is opened on every run and closed and disposed in the
                     // finally block, so no transaction or connection outlives one click.

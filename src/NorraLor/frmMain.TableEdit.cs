@@ -524,7 +524,7 @@ namespace FenbeLia.NorraLor
             TextBox txtTableName = (TextBox)GetControlsObject(((SplitContainer)btn.Parent.Parent.Parent.Parent).Panel1.Controls, "TextBox");
             //dgvTableFieldList
             NtDataGridView dgvTableFieldList = (NtDataGridView)GetControlsObject(((SplitContainer)btn.Parent.Parent).Panel1.Controls, "NtDataGridView");
-            NtDataReader drd = new NtDataReader();
+            NtDataReader drd;
             try
             {
                 if (string.IsNullOrEmpty(txtTableName.Text.Trim()))

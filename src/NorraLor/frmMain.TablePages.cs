@@ -173,11 +173,9 @@ namespace FenbeLia.NorraLor
                     // The table name is placed inside double quotes, and any embedded quote is
                     // doubled so it stays part of the identifier.
                     SQL.AppendLine("PRAGMA TABLE_INFO(\"" + strTableName.Replace("\"", "\"\"") + "\")");
-                    ntDataReader = new NtDataReader();
                     ntDataReader = ntTab.ntDataBase.ExecuteReader(SQL.ToString());
 
-                    int intAutoIncrementColumnIndex = -1;
-                    intAutoIncrementColumnIndex = GetAutoIncrementColIdx(strTableName, ntTab.ntDataBase);
+                    int intAutoIncrementColumnIndex = GetAutoIncrementColIdx(strTableName, ntTab.ntDataBase);
 
                     object[] objTemp;
                     string strDataType = string.Empty;
@@ -594,7 +592,7 @@ namespace FenbeLia.NorraLor
                 dgv.blnEnterRightMove = ntString.StringToBool(optionInfo.DataGridVewEnterRightMove);
 
                 // SQLを実行します。
-                NtDataReader ntDataReader = new NtDataReader();
+                NtDataReader ntDataReader;
                 StringBuilder SQL = new StringBuilder();
                 SQL.AppendLine(@"SELECT");
                 SQL.AppendLine(@" NAME AS インデックス名");
@@ -666,7 +664,7 @@ namespace FenbeLia.NorraLor
                 dgv.blnEnterRightMove = ntString.StringToBool(optionInfo.DataGridVewEnterRightMove);
 
                 // SQLを実行します。
-                NtDataReader ntDataReader = new NtDataReader();
+                NtDataReader ntDataReader;
                 StringBuilder SQL = new StringBuilder();
                 SQL.AppendLine(@"SELECT");
                 SQL.AppendLine(@" NAME AS トリガー名");
@@ -727,7 +725,7 @@ namespace FenbeLia.NorraLor
                 ntRichTextBox.ReadOnly = true;
 
                 // SQLを実行します。
-                NtDataReader ntDataReader = new NtDataReader();
+                NtDataReader ntDataReader;
                 StringBuilder SQL = new StringBuilder();
                 SQL.AppendLine(@"SELECT");
                 SQL.AppendLine(@" SQL");
@@ -780,7 +778,7 @@ namespace FenbeLia.NorraLor
                 ntTabChild.TabPages.Add("UPDATE");
                 ntTabChild.TabPages.Add("DELETE");
 
-                NtDataReader ntDataReader = new NtDataReader();
+                NtDataReader ntDataReader;
                 StringBuilder SQL = new StringBuilder();
                 SQL.AppendLine(@"SELECT");
                 SQL.AppendLine(@" *");

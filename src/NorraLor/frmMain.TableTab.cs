@@ -115,8 +115,7 @@ namespace FenbeLia.NorraLor
         /// <returns></returns>
         private string GetTypeInitValue(string strType)
         {
-            string strTypeInitValue;
-            strTypeInitValue = string.Empty;
+            string strTypeInitValue = string.Empty;
             try
             {
                 //Select * From aryType Where Type = XX Select NetType
@@ -338,7 +337,7 @@ namespace FenbeLia.NorraLor
                     }
 
                     //テーブル情報の設定
-                    NtDataReader ntReader = new NtDataReader();
+                    NtDataReader ntReader;
                     StringBuilder sbSQL = new StringBuilder();
                     sbSQL.AppendLine("SELECT");
                     sbSQL.AppendLine(" TYPE");
@@ -764,8 +763,7 @@ namespace FenbeLia.NorraLor
                 #endregion
 
                 #region フィールド情報から「NULL許可」と「主キー」の設定を行う
-                NtDataReader ntReader = new NtDataReader();
-                ntReader = ntTab.ntDataBase.ExecuteReader("PRAGMA TABLE_INFO(" + QuoteName(strTableName) + ")");
+                NtDataReader ntReader = ntTab.ntDataBase.ExecuteReader("PRAGMA TABLE_INFO(" + QuoteName(strTableName) + ")");
                 ArrayList PrimaryKeyCols = new ArrayList();
                 int intCount = 1;
 

@@ -138,7 +138,7 @@ namespace FenbeLia.NorraLor
             BinaryNoData_White = new Bitmap(ass.GetManifestResourceStream("FenbeLia.NorraLor.BinaryNoData_white.png"));
 
             //データ型
-            COLUMN_DATA_TYPE dt = new COLUMN_DATA_TYPE();
+            COLUMN_DATA_TYPE dt;
             // Only element [i, 0, *] of each row of TYPE_DATA is read. Its three fields fill one
             // COLUMN_DATA_TYPE per row, kept in the same order as the table.
             for (int i = 0; i < SystemValue.TYPE_DATA.GetLength(0); i++)
@@ -166,13 +166,12 @@ namespace FenbeLia.NorraLor
                 tabMain.Font = new Font(MY_FONT, MY_FONT_SIZE);
                 tabProcInfo.Font = new Font(MY_FONT, MY_FONT_SIZE);
 
-                ArrayList ary = new ArrayList();
                 // Records are handled in the order they were saved. File entries therefore return
                 // to the list in their saved order, ahead of the startup database check.
-                ary = ntXml.ReadXML();
+                ArrayList ary = ntXml.ReadXML();
 
                 ListViewItem item = null;
-                NtXML.XML_DATA xd = new NtXML.XML_DATA();
+                NtXML.XML_DATA xd;
 
                 int widht = 0;
                 int height = 0;
@@ -839,8 +838,7 @@ namespace FenbeLia.NorraLor
                 {
                     if (ntdb.ConnectStatus)
                     {
-                        NtDataReader ntDr = new NtDataReader();
-                        ntDr = ntdb.GetTableNameList();
+                        NtDataReader ntDr = ntdb.GetTableNameList();
 
                         ListViewItem item = null;
                         while (ntDr.Read())

@@ -172,11 +172,9 @@ namespace FenbeLia.NtDataBase
 
             try
             {
-                // This initial value is overwritten on the next line before it is ever read.
-                int intIndex = Int32.MinValue;
                 // The field is looked up by name. If the name is not found, the result is "" once
                 // any exception has been logged.
-                intIndex = SqlReader.GetOrdinal(FieldName);
+                int intIndex = SqlReader.GetOrdinal(FieldName);
                 if (intIndex != -1)
                 {
                     if (!SqlReader.IsDBNull(intIndex))

@@ -83,8 +83,6 @@ namespace FenbeLia.RenbeNex
                     // マークを付ける
                     strFilePath = strFilePath + "\\";
                 }
-
-                ntString = null;
             }
             catch (Exception ex)
             {
@@ -121,8 +119,6 @@ namespace FenbeLia.RenbeNex
                 {
                     return;
                 }
-
-                NtString ntString = new NtString();
 
                 // ディレクトリにマークを付けて返す処理
                 strDirPath = AddYenMark(strDirPath);
