@@ -407,17 +407,17 @@ namespace FenbeLia.NorraLor
 			try
 			{
 				// Tag 情報取得
-				NtTabControl tabName = (NtTabControl)GetControlsObject(tabMain.SelectedTab.Controls, typeof(NtTabControl).Name);
+				NtTabControl ntTab = (NtTabControl)GetControlsObject(tabMain.SelectedTab.Controls, typeof(NtTabControl).Name);
 				// Tabs without an inner NtTabControl hold no table, so there is nothing to
 				// refresh.
-				if (tabName == null)
+				if (ntTab == null)
 				{
 					return;
 				}
 				// The path and table name are read before the controls are cleared, because
 				// clearing removes the NtTabControl that carries them.
-				string strDBFilePash = tabName.strDBFilePash;
-				string strTableName = tabName.strTableName;
+				string strDBFilePash = ntTab.strDBFilePash;
+				string strTableName = ntTab.strTableName;
 
 				// 画面の再描画を抑止
 				this.SuspendLayout();
@@ -425,7 +425,7 @@ namespace FenbeLia.NorraLor
 				{
 					// Any failure while clearing is ignored so that the rebuild still runs.
 					tabMain.SelectedTab.Controls.Clear();
-					tabName.Dispose();
+					ntTab.Dispose();
 				}
 				catch { }
 

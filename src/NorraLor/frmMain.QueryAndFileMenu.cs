@@ -17,7 +17,7 @@ namespace FenbeLia.NorraLor
         #region Add機能
 
         /// <summary>
-        /// NtTabChildView_AddInsert
+        /// 子画面にSQLコマンド（INSERT）を表示します。
         /// </summary>
         /// <param name="ntTab"></param>
         /// <param name="intTabPage"></param>
@@ -60,17 +60,17 @@ namespace FenbeLia.NorraLor
                 }
                 sb.AppendLine(")");
 
-                NtRichTextBox MsgView = new NtRichTextBox();
-                MsgView.Dock = DockStyle.Fill;
-                MsgView.ScrollBars = RichTextBoxScrollBars.Both;
-                MsgView.Font = new Font(MY_FONT, MY_FONT_SIZE);
-                MsgView.LanguageOption = RichTextBoxLanguageOptions.DualFont;
-                MsgView.ContextMenuStrip = NoInputNtRichMenuStrip;
-                MsgView.BackColor = SystemValue.NoInputRichTextBackColor;
-                MsgView.ReadOnly = true;
-                MsgView.Text = sb.ToString();
-                ntSql.ChangeRichTextBoxColorSQL(ref MsgView);
-                ntTab.TabPages[intTabPage].Controls.Add(MsgView);
+                NtRichTextBox ntRichTextBox = new NtRichTextBox();
+                ntRichTextBox.Dock = DockStyle.Fill;
+                ntRichTextBox.ScrollBars = RichTextBoxScrollBars.Both;
+                ntRichTextBox.Font = new Font(MY_FONT, MY_FONT_SIZE);
+                ntRichTextBox.LanguageOption = RichTextBoxLanguageOptions.DualFont;
+                ntRichTextBox.ContextMenuStrip = NoInputNtRichMenuStrip;
+                ntRichTextBox.BackColor = SystemValue.NoInputRichTextBackColor;
+                ntRichTextBox.ReadOnly = true;
+                ntRichTextBox.Text = sb.ToString();
+                ntSql.ChangeRichTextBoxColorSQL(ref ntRichTextBox);
+                ntTab.TabPages[intTabPage].Controls.Add(ntRichTextBox);
             }
             catch (Exception er)
             {
@@ -80,7 +80,7 @@ namespace FenbeLia.NorraLor
         }
 
         /// <summary>
-        /// NtTabChildView_AddUpdate
+        /// 子画面にSQLコマンド（UPDATE）を表示します。
         /// </summary>
         /// <param name="ntTab"></param>
         /// <param name="intTabPage"></param>
@@ -109,17 +109,17 @@ namespace FenbeLia.NorraLor
                 // writes the condition.
                 sb.AppendLine("--WHERE");
 
-                NtRichTextBox MsgView = new NtRichTextBox();
-                MsgView.Dock = DockStyle.Fill;
-                MsgView.ScrollBars = RichTextBoxScrollBars.Both;
-                MsgView.Font = new Font(MY_FONT, MY_FONT_SIZE);
-                MsgView.LanguageOption = RichTextBoxLanguageOptions.DualFont;
-                MsgView.ContextMenuStrip = NoInputNtRichMenuStrip;
-                MsgView.BackColor = SystemValue.NoInputRichTextBackColor;
-                MsgView.ReadOnly = true;
-                MsgView.Text = sb.ToString();
-                ntSql.ChangeRichTextBoxColorSQL(ref MsgView);
-                ntTab.TabPages[intTabPage].Controls.Add(MsgView);
+                NtRichTextBox ntRichTextBox = new NtRichTextBox();
+                ntRichTextBox.Dock = DockStyle.Fill;
+                ntRichTextBox.ScrollBars = RichTextBoxScrollBars.Both;
+                ntRichTextBox.Font = new Font(MY_FONT, MY_FONT_SIZE);
+                ntRichTextBox.LanguageOption = RichTextBoxLanguageOptions.DualFont;
+                ntRichTextBox.ContextMenuStrip = NoInputNtRichMenuStrip;
+                ntRichTextBox.BackColor = SystemValue.NoInputRichTextBackColor;
+                ntRichTextBox.ReadOnly = true;
+                ntRichTextBox.Text = sb.ToString();
+                ntSql.ChangeRichTextBoxColorSQL(ref ntRichTextBox);
+                ntTab.TabPages[intTabPage].Controls.Add(ntRichTextBox);
             }
             catch (Exception er)
             {
@@ -129,7 +129,7 @@ namespace FenbeLia.NorraLor
         }
 
         /// <summary>
-        /// NtTabChildView_AddDelete
+        /// 子画面にSQLコマンド（DELETE）を表示します。
         /// </summary>
         /// <param name="ntTab"></param>
         /// <param name="intTabPage"></param>
@@ -145,17 +145,17 @@ namespace FenbeLia.NorraLor
                 sb.AppendLine("DELETE FROM " + strTableName);
                 sb.AppendLine("--WHERE");
 
-                NtRichTextBox MsgView = new NtRichTextBox();
-                MsgView.Dock = DockStyle.Fill;
-                MsgView.ScrollBars = RichTextBoxScrollBars.Both;
-                MsgView.Font = new Font(MY_FONT, MY_FONT_SIZE);
-                MsgView.LanguageOption = RichTextBoxLanguageOptions.DualFont;
-                MsgView.ContextMenuStrip = NoInputNtRichMenuStrip;
-                MsgView.BackColor = SystemValue.NoInputRichTextBackColor;
-                MsgView.ReadOnly = true;
-                MsgView.Text = sb.ToString();
-                ntSql.ChangeRichTextBoxColorSQL(ref MsgView);
-                ntTab.TabPages[intTabPage].Controls.Add(MsgView);
+                NtRichTextBox ntRichTextBox = new NtRichTextBox();
+                ntRichTextBox.Dock = DockStyle.Fill;
+                ntRichTextBox.ScrollBars = RichTextBoxScrollBars.Both;
+                ntRichTextBox.Font = new Font(MY_FONT, MY_FONT_SIZE);
+                ntRichTextBox.LanguageOption = RichTextBoxLanguageOptions.DualFont;
+                ntRichTextBox.ContextMenuStrip = NoInputNtRichMenuStrip;
+                ntRichTextBox.BackColor = SystemValue.NoInputRichTextBackColor;
+                ntRichTextBox.ReadOnly = true;
+                ntRichTextBox.Text = sb.ToString();
+                ntSql.ChangeRichTextBoxColorSQL(ref ntRichTextBox);
+                ntTab.TabPages[intTabPage].Controls.Add(ntRichTextBox);
             }
             catch (Exception er)
             {

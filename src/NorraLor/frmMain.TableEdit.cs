@@ -187,23 +187,23 @@ namespace FenbeLia.NorraLor
                     dtv[0, e.RowIndex].Value = lngMaxNo;
                 }
 
-                NtTabControl subMon = (NtTabControl)dtv.Parent.Parent;
+                NtTabControl ntTab = (NtTabControl)dtv.Parent.Parent;
                 try
                 {
                     //データ更新
-                    if (!subMon.ntDataBase.ConnectStatus)
+                    if (!ntTab.ntDataBase.ConnectStatus)
                     {
-                        subMon.ntDataBase = new NtDataBase.NtDataBase(subMon.strDBFilePash);
+                        ntTab.ntDataBase = new NtDataBase.NtDataBase(ntTab.strDBFilePash);
                     }
-                    subMon.ntDataBase.BeginTransaction();
+                    ntTab.ntDataBase.BeginTransaction();
                     // A true result rolls the transaction back, and false commits it.
-                    if (subMon.ntDataBase.SetDataTable(dtv.SQL, dtv.dtData))
+                    if (ntTab.ntDataBase.SetDataTable(dtv.SQL, dtv.dtData))
                     {
-                        subMon.ntDataBase.Rollback();
+                        ntTab.ntDataBase.Rollback();
                     }
                     else
                     {
-                        subMon.ntDataBase.Commit();
+                        ntTab.ntDataBase.Commit();
                     }
                 }
                 catch (Exception ex)
@@ -214,8 +214,8 @@ namespace FenbeLia.NorraLor
                 {
                     // The connection is closed and disposed after every save. The next save
                     // reopens it through ConnectStatus.
-                    subMon.ntDataBase.CloseDataBaes();
-                    subMon.ntDataBase.Dispose();
+                    ntTab.ntDataBase.CloseDataBaes();
+                    ntTab.ntDataBase.Dispose();
                 }
             }
             catch (Exception ex)
@@ -278,22 +278,22 @@ namespace FenbeLia.NorraLor
             NtDataGridView dtv = (NtDataGridView)sender;
             try
             {
-                NtTabControl subMon = (NtTabControl)dtv.Parent.Parent;
+                NtTabControl ntTab = (NtTabControl)dtv.Parent.Parent;
                 try
                 {
                     //データ更新
-                    if (!subMon.ntDataBase.ConnectStatus)
+                    if (!ntTab.ntDataBase.ConnectStatus)
                     {
-                        subMon.ntDataBase = new NtDataBase.NtDataBase(subMon.strDBFilePash);
+                        ntTab.ntDataBase = new NtDataBase.NtDataBase(ntTab.strDBFilePash);
                     }
-                    subMon.ntDataBase.BeginTransaction();
-                    if (subMon.ntDataBase.SetDataTable(dtv.SQL, dtv.dtData))
+                    ntTab.ntDataBase.BeginTransaction();
+                    if (ntTab.ntDataBase.SetDataTable(dtv.SQL, dtv.dtData))
                     {
-                        subMon.ntDataBase.Rollback();
+                        ntTab.ntDataBase.Rollback();
                     }
                     else
                     {
-                        subMon.ntDataBase.Commit();
+                        ntTab.ntDataBase.Commit();
                     }
                 }
                 catch (Exception ex)
@@ -302,9 +302,9 @@ namespace FenbeLia.NorraLor
                 }
                 finally
                 {
-                    subMon.ntDataBase.CloseDataBaes();
+                    ntTab.ntDataBase.CloseDataBaes();
                     // Runs even when the save fails, so the grid always gets its new row back.
-                    subMon.ntDataBase.Dispose();
+                    ntTab.ntDataBase.Dispose();
                     dtv.AllowUserToAddRows = true;
                 }
             }
@@ -516,9 +516,9 @@ namespace FenbeLia.NorraLor
             //SplitContainer
             Button btn = (Button)sender;
             //sub
-            NtTabControl subMon = (NtTabControl)btn.Parent.Parent.Parent.Parent.Parent.Parent;
+            NtTabControl ntTab = (NtTabControl)btn.Parent.Parent.Parent.Parent.Parent.Parent;
             //tabTableInfo
-            TabPage sttb = (TabPage)subMon.Parent;
+            TabPage tabTableInfo = (TabPage)ntTab.Parent;
 
             //txtTableName;
             TextBox txtTableName = (TextBox)GetControlsObject(((SplitContainer)btn.Parent.Parent.Parent.Parent).Panel1.Controls, "TextBox");
@@ -594,7 +594,7 @@ namespace FenbeLia.NorraLor
                 // The renamed copy is named from the current table name, an underscore and the
                 // current date and time down to milliseconds, so each run gets a distinct backup
                 // name next to the live table.
-                string strOldTableName = subMon.strTableName + "_" + DateTime.Now.ToString("yyyyMMdd_hhmmssfff");
+                string strOldTableName = ntTab.strTableName + "_" + DateTime.Now.ToString("yyyyMMdd_hhmmssfff");
 
                 ArrayList pkList = new ArrayList();
 
@@ -765,7 +765,7 @@ namespace FenbeLia.NorraLor
                 Exception exc = new Exception();
                 // The CREATE statement is tried against an in-memory database before the file is
                 // touched. A true result means it failed, and exc holds the cause.
-                if (subMon.ntDataBase.CheckExecuteSQLInMemory(SbSqlBase.ToString(), ref exc))
+                if (ntTab.ntDataBase.CheckExecuteSQLInMemory(SbSqlBase.ToString(), ref exc))
                 {
                     MessageBox.Show(this, string.Format(
             "以下のエラーが発生したため、処理を中断しました。\n\nエラー【{0}】", exc.Message), "エラーが発生しました"
@@ -775,9 +775,9 @@ namespace FenbeLia.NorraLor
 
                 // The connection may have been closed by an earlier save, so it is opened again
                 // here.
-                if (!subMon.ntDataBase.ConnectStatus)
+                if (!ntTab.ntDataBase.ConnectStatus)
                 {
-                    subMon.ntDataBase = new NtDataBase.NtDataBase(subMon.strDBFilePash);
+                    ntTab.ntDataBase = new NtDataBase.NtDataBase(ntTab.strDBFilePash);
                 }
 
                 #region index・trigger対応
@@ -786,10 +786,10 @@ namespace FenbeLia.NorraLor
                 sqlIndex.AppendLine("WHERE");
                 sqlIndex.AppendLine("    (TYPE = 'index' OR TYPE = 'trigger')");
                 sqlIndex.AppendLine("AND SQL <> ''");
-                sqlIndex.AppendLine("AND TBL_NAME = '" + subMon.strTableName.Replace("'", "''") + "'");
+                sqlIndex.AppendLine("AND TBL_NAME = '" + ntTab.strTableName.Replace("'", "''") + "'");
                 // Indexes and triggers are read while they still belong to the original name.
                 // After the rename below, SQLite moves them to the renamed old table.
-                drd = subMon.ntDataBase.ExecuteReader(sqlIndex.ToString());
+                drd = ntTab.ntDataBase.ExecuteReader(sqlIndex.ToString());
 
                 ArrayList indexSql = new ArrayList();
                 ArrayList trigerSql = new ArrayList();
@@ -801,7 +801,7 @@ namespace FenbeLia.NorraLor
                     // Every occurrence of the old table name as a whole name in the stored CREATE
                     // text is replaced, so the recreated objects point at the new table. Names that
                     // only contain it, such as a column "item_name" of "item", stay.
-                    indexSql.Add(Regex.Replace(drd.GetCnvString(2), @"(?<!\w)" + Regex.Escape(subMon.strTableName) + @"(?!\w)", m => txtTableName.Text));
+                    indexSql.Add(Regex.Replace(drd.GetCnvString(2), @"(?<!\w)" + Regex.Escape(ntTab.strTableName) + @"(?!\w)", m => txtTableName.Text));
                 }
                 #endregion
 
@@ -812,29 +812,29 @@ namespace FenbeLia.NorraLor
                     #region データが既存の場合
                     // Since SQLite 3.25 a rename also points views at the renamed (backup) table,
                     // which is dropped below; the legacy rename leaves them on the table name.
-                    subMon.ntDataBase.ExecuteNonQuery("PRAGMA legacy_alter_table = ON");
+                    ntTab.ntDataBase.ExecuteNonQuery("PRAGMA legacy_alter_table = ON");
                     StringBuilder TableRenameSql = new StringBuilder();
                     //テーブルSQL
                     TableRenameSql.AppendLine(" ALTER TABLE ");
-                    TableRenameSql.AppendLine(subMon.strTableName);
+                    TableRenameSql.AppendLine(ntTab.strTableName);
                     TableRenameSql.AppendLine(" RENAME TO ");
                     TableRenameSql.AppendLine(strOldTableName);
-                    drd = subMon.ntDataBase.ExecuteReader(TableRenameSql.ToString());
+                    drd = ntTab.ntDataBase.ExecuteReader(TableRenameSql.ToString());
                     #endregion
                 }
 
                 #region 実際のSQL実行
                 // The order is: create the table, drop the old objects, recreate the indexes and
                 // triggers, then copy the data.
-                drd = subMon.ntDataBase.ExecuteReader(SbSqlBase.ToString());
+                drd = ntTab.ntDataBase.ExecuteReader(SbSqlBase.ToString());
                 //index / trigger対応
                 foreach (string strSql in trigerSql)
                 {
-                    subMon.ntDataBase.ExecuteReader(strSql);
+                    ntTab.ntDataBase.ExecuteReader(strSql);
                 }
                 foreach (string strSql in indexSql)
                 {
-                    subMon.ntDataBase.ExecuteReader(strSql);
+                    ntTab.ntDataBase.ExecuteReader(strSql);
                 }
                 if (!dgvTableFieldList.blnIsNew)
                 {
@@ -842,7 +842,7 @@ namespace FenbeLia.NorraLor
                     Exception excErr = new Exception();
                     // A failed copy leaves the backup table in place until the user decides. Only
                     // a successful copy drops it unasked.
-                    drd = subMon.ntDataBase.ExecuteReader(SbCopySql.ToString(), ref blnErr, ref excErr);
+                    drd = ntTab.ntDataBase.ExecuteReader(SbCopySql.ToString(), ref blnErr, ref excErr);
                     if (blnErr)
                     {
                         if (MessageBox.Show("データの移行でエラーが有りました。\r\n元のテーブル[" + strOldTableName + "]を保存しますか？\r\n(※インデックス・トリガーの情報は付いていません。)", "確認", MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2) == DialogResult.No)
@@ -850,7 +850,7 @@ namespace FenbeLia.NorraLor
                             StringBuilder sqlOldTblDel = new StringBuilder();
                             sqlOldTblDel.AppendLine(" DROP TABLE ");
                             sqlOldTblDel.AppendLine(strOldTableName);
-                            drd = subMon.ntDataBase.ExecuteReader(sqlOldTblDel.ToString());
+                            drd = ntTab.ntDataBase.ExecuteReader(sqlOldTblDel.ToString());
                         }
                     }
                     else
@@ -858,7 +858,7 @@ namespace FenbeLia.NorraLor
                         StringBuilder sqlOldTblDel = new StringBuilder();
                         sqlOldTblDel.AppendLine(" DROP TABLE ");
                         sqlOldTblDel.AppendLine(strOldTableName);
-                        drd = subMon.ntDataBase.ExecuteReader(sqlOldTblDel.ToString());
+                        drd = ntTab.ntDataBase.ExecuteReader(sqlOldTblDel.ToString());
                     }
                 }
                 #endregion
@@ -871,16 +871,16 @@ namespace FenbeLia.NorraLor
                 dgvTableFieldList.DataSource = dtData;
                 txtTableName.Tag = strTableName;
                 dgvTableFieldList.blnIsNew = false;
-                subMon.strTableName = strTableName;
+                ntTab.strTableName = strTableName;
                 // The tab caption keeps its part before ':' and takes the new table name after it.
-                subMon.Parent.Text = subMon.Parent.Text.Split(':')[0] + ":" + strTableName;
+                ntTab.Parent.Text = ntTab.Parent.Text.Split(':')[0] + ":" + strTableName;
 
                 mnuTabTableInfoDispReFresh.PerformClick();
                 mnulvwTableNameDispReFresh.PerformClick();
                 // The refresh can replace the tab contents, so the control is looked up again
                 // before selecting its second page.
-                subMon = (NtTabControl)GetControlsObject(sttb.Controls, "NtTabControl");
-                subMon.SelectedTab = subMon.TabPages[1];
+                ntTab = (NtTabControl)GetControlsObject(tabTableInfo.Controls, "NtTabControl");
+                ntTab.SelectedTab = ntTab.TabPages[1];
                 #endregion
             }
             catch (Exception ex)
@@ -890,8 +890,8 @@ namespace FenbeLia.NorraLor
             finally
             {
                 // Runs on every exit path, including the validation returns above.
-                subMon.ntDataBase.CloseDataBaes();
-                subMon.ntDataBase.Dispose();
+                ntTab.ntDataBase.CloseDataBaes();
+                ntTab.ntDataBase.Dispose();
             }
 
         }
@@ -901,9 +901,9 @@ namespace FenbeLia.NorraLor
             //SplitContainer
             Button btn = (Button)sender;
             //sub
-            NtTabControl subMon = (NtTabControl)btn.Parent.Parent.Parent.Parent.Parent.Parent;
+            NtTabControl ntTab = (NtTabControl)btn.Parent.Parent.Parent.Parent.Parent.Parent;
             //tabTableInfo
-            TabPage sttb = (TabPage)subMon.Parent;
+            TabPage tabTableInfo = (TabPage)ntTab.Parent;
             //txtTableName;
             TextBox txtTableName = (TextBox)GetControlsObject(((SplitContainer)btn.Parent.Parent.Parent.Parent).Panel1.Controls, "TextBox");
             //dgvTableFieldList
@@ -919,7 +919,7 @@ namespace FenbeLia.NorraLor
                     }
                     if (tabMain.SelectedIndex != -1)
                     {
-                        tabMain.TabPages.Remove(sttb);
+                        tabMain.TabPages.Remove(tabTableInfo);
                         GC.Collect();
                     }
                 }
@@ -932,8 +932,8 @@ namespace FenbeLia.NorraLor
 
                     // Reloading from the file discards the unsaved field edits.
                     mnuTabTableInfoDispReFresh.PerformClick();
-                    subMon = (NtTabControl)GetControlsObject(sttb.Controls, "NtTabControl");
-                    subMon.SelectedTab = subMon.TabPages[1];
+                    ntTab = (NtTabControl)GetControlsObject(tabTableInfo.Controls, "NtTabControl");
+                    ntTab.SelectedTab = ntTab.TabPages[1];
                 }
             }
             catch (Exception ex)

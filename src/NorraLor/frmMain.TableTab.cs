@@ -226,9 +226,9 @@ namespace FenbeLia.NorraLor
                 try
                 {
                     // Focusing the data grid is best effort, and any failure is ignored.
-                    NtTabControl nt1 = (NtTabControl)GetControlsObject(tabMain.SelectedTab.Controls, "NtTabControl");
-                    NtDataGridView nt2 = (NtDataGridView)GetControlsObject(nt1.SelectedTab.Controls, "NtDataGridView");
-                    nt2.Focus();
+                    NtTabControl tabTable = (NtTabControl)GetControlsObject(tabMain.SelectedTab.Controls, "NtTabControl");
+                    NtDataGridView grdTable = (NtDataGridView)GetControlsObject(tabTable.SelectedTab.Controls, "NtDataGridView");
+                    grdTable.Focus();
                 }
                 catch
                 {
@@ -949,10 +949,10 @@ namespace FenbeLia.NorraLor
                     }
                 }
             }
-            catch (ConstraintException onstraintException)
+            catch (ConstraintException constraintException)
             {
                 // A constraint violation is shown as the row's error text instead of being logged.
-                dataGridView.Rows[e.RowIndex].ErrorText = onstraintException.Message;
+                dataGridView.Rows[e.RowIndex].ErrorText = constraintException.Message;
             }
             catch (Exception execpt)
             {
