@@ -6,7 +6,7 @@ namespace FenbeLia.NorraLor
 {
     partial class frmMain
     {
-        /// <summary>クエリ入力のクリア(ハンドラーのみ存在していた項目)</summary>
+        /// <summary>クエリ入力のクリア</summary>
         private ToolStripMenuItem mnuQueryNtRichClear;
 
         /// <summary>

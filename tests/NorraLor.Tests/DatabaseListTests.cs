@@ -6,7 +6,7 @@ using Xunit;
 
 namespace NorraLor.Tests
 {
-    /// <summary>J3 to J7: the database list and its table list.</summary>
+    /// <summary>The database list and its table list.</summary>
     public class DatabaseListTests
     {
         [Fact]
@@ -30,7 +30,7 @@ namespace NorraLor.Tests
         }
 
         [Fact]
-        public void RegisteringAskesTheAliasAndRefusesWhatIsNoDatabaseOrAlreadyThereOrCancelled()
+        public void RegisteringAsksTheAliasAndRefusesWhatIsNoDatabaseOrAlreadyThereOrCancelled()
         {
             using (MainHost host = new MainHost())
             {

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace NorraLor.Tests
 {
-    /// <summary>J20: with the filter option on, a data column's header lists its values and filters by one.</summary>
+    /// <summary>With the filter option on, a data column's header lists its values and filters by one.</summary>
     public class FilterHeaderTests
     {
         [Fact]

@@ -11,7 +11,7 @@ using Xunit;
 
 namespace NorraLor.Tests
 {
-    /// <summary>L1 to L5: the library calls the program does not make itself.</summary>
+    /// <summary>The library calls the program does not make itself.</summary>
     public class LibraryTests : IDisposable
     {
         private readonly string dir = Path.Combine(Path.GetTempPath(), "norralor-lib-" + Guid.NewGuid().ToString("N"));

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace NorraLor.Tests
 {
-    /// <summary>J19 options, J21 version, and the Enter rule of NtDataGridView.</summary>
+    /// <summary>Options, version and the Enter rule of NtDataGridView.</summary>
     public class OptionVersionTests
     {
         [Fact]

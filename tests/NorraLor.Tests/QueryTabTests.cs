@@ -7,7 +7,7 @@ using Xunit;
 
 namespace NorraLor.Tests
 {
-    /// <summary>J14 to J18: query tabs, SQL files, formatting, editing menus and closing tabs.</summary>
+    /// <summary>Query tabs, SQL files, formatting, editing menus and closing tabs.</summary>
     public class QueryTabTests
     {
         internal static NtRichTextBox QueryBox(MainHost host)

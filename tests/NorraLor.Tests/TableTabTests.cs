@@ -8,7 +8,7 @@ using Xunit;
 
 namespace NorraLor.Tests
 {
-    /// <summary>J8 to J13: a table's tab, its data and its structure.</summary>
+    /// <summary>A table's tab, its data and its structure.</summary>
     public class TableTabTests
     {
         internal static NtDataGridView DataGrid(NtTabControl tab)

@@ -23,7 +23,7 @@ namespace NorraLor.Tests
 
         static MainHost()
         {
-            // Mono's file dialogs start in the Desktop folder and refuse a typed path when it is missing (MONO.md M7)
+            // Mono's file dialogs start in the Desktop folder and refuse a typed path when it is missing
             if (!Directory.Exists(Environment.GetFolderPath(Environment.SpecialFolder.Desktop)))
             {
                 string desktop = Path.Combine(Path.GetTempPath(), "norralor-desktop");
