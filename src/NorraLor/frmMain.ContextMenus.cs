@@ -442,7 +442,7 @@ namespace FenbeLia.NorraLor
 					NtDataGridView grdTable = (NtDataGridView)GetControlsObject(tabTable.SelectedTab.Controls, typeof(NtDataGridView).Name);
 					grdTable.Focus();
 				}
-				catch {; }
+				catch { }
 				// If AddTabTableInfo throws, this line is skipped and the catch below resumes the
 				// layout.
 				this.ResumeLayout();

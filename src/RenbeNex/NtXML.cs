@@ -278,8 +278,8 @@ namespace FenbeLia.RenbeNex
                                     writer.WriteStartElement(XML_OPTION_INFO);
                                     // The tag names here differ from the field names, and ReadXML
                                     // matches these tag names, not the fields.
-                                    writer.WriteElementString("DataGridViewUseFilter", ((NtXML.XML_DATA)altXmlData[index]).OptionInfo.DataGridVewUseFilter); ;
-                                    writer.WriteElementString("DataGridViewEnterRightMove", ((NtXML.XML_DATA)altXmlData[index]).OptionInfo.DataGridVewEnterRightMove); ;
+                                    writer.WriteElementString("DataGridViewUseFilter", ((NtXML.XML_DATA)altXmlData[index]).OptionInfo.DataGridVewUseFilter);
+                                    writer.WriteElementString("DataGridViewEnterRightMove", ((NtXML.XML_DATA)altXmlData[index]).OptionInfo.DataGridVewEnterRightMove);
                                     /* オプション情報終了 */
                                     writer.WriteEndElement();
                                     break;
