@@ -586,7 +586,7 @@ namespace FenbeLia.NorraLor
 
 				// Pasting only the plain-text format keeps formatting from other programs out of
 				// the query text.
-				DataFormats.Format myFormat = DataFormats.GetFormat(DataFormats.Text);
+				DataFormats.Format myFormat = DataFormats.GetFormat(DataFormats.UnicodeText);
 
 				// テキスト形式で貼り付け
 				if (ntRtb.CanPaste(myFormat))

@@ -176,13 +176,13 @@ namespace NorraLor.Tests
                 Assert.Equal("1", box.Text);
                 Assert.Equal("SELECT ", Clipboard.GetText());
                 box.Select(1, 0);
-                Clipboard.SetText(" + 2");
+                Clipboard.SetText(" + '日本語'");
                 click("mnuQueryNtRichPaste");
-                Assert.Equal("1 + 2", box.Text);
+                Assert.Equal("1 + '日本語'", box.Text);
                 click("mnuQueryNtRichUndo");
                 Assert.Equal("1", box.Text);
                 click("mnuQueryNtRichRedo");
-                Assert.Equal("1 + 2", box.Text);
+                Assert.Equal("1 + '日本語'", box.Text);
                 click("mnuQueryNtRichClear");
                 Assert.Equal("", box.Text);
                 Assert.Equal("other", other.Text);
